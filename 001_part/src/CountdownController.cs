@@ -197,7 +197,7 @@ public class CountdownController : MonoBehaviour
 			{
 				timer.Stop ();
 				toWarm (false);
-			} else if (timer.state == TimerState.Paused || timer.state == TimerState.Stopped) {
+			} else if (timer.state == TimerState.Paused || timer.state == TimerState.Reseted) {
 				timer.Play ();
 				toCold (false);
 			} else if (timer.state == TimerState.Done) 

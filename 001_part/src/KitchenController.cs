@@ -129,7 +129,7 @@ public class KitchenController : MonoBehaviour
 			if (timer.state == TimerState.Playing) {
 				timer.Stop();
 				toWarm(false);
-			} else if (timer.state == TimerState.Paused || timer.state == TimerState.Stopped) {
+			} else if (timer.state == TimerState.Paused || timer.state == TimerState.Reseted) {
 				timer.Play ();
 				toCold(false);
 			} else if (timer.state == TimerState.Done) {

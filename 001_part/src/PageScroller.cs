@@ -157,7 +157,7 @@ public class PageScroller : ControlBase
 			int index = i + 10;
 
 			// Only occupied slots get the delete overlay; empty cells are handled in Activate.
-			if (engine.timers[index].timerType != TimerType.NONE)
+			if (engine.timers[index].timerType != TimerType.None)
 			{
 				cells[i].SetDeleteMode(mode);
 			}
@@ -232,7 +232,7 @@ public class PageScroller : ControlBase
 	void ShowHint()
 	{
 		// If this timer is not used and first page active - show hint
-		if (TimerEngine.Instance.timers[14].timerType == TimerType.NONE
+		if (TimerEngine.Instance.timers[14].timerType == TimerType.None
 		    && CurrentPage() == 0 && !isInDeleteMode)
 		{
 			cellHint.gameObject.SetActive(true);
@@ -280,7 +280,7 @@ public class PageScroller : ControlBase
 		{
 			int index = i + 10;
 
-			if (engine.timers[index].timerType != TimerType.NONE) 
+			if (engine.timers[index].timerType != TimerType.None) 
 			{
 				BaseTimer timer = engine.timers[index];
 				MCell cell = cells[i];
@@ -307,7 +307,7 @@ public class PageScroller : ControlBase
 
 				// playState codes: 0 new or paused, 1 playing, 2 done; any other state leaves the
 				// previous value.
-				if (timer.state == TimerState.New || timer.state == TimerState.Paused)
+				if (timer.state == TimerState.Reseted || timer.state == TimerState.Paused)
 				{
 					cell.playState = 0;
 				}
@@ -407,12 +407,12 @@ public class PageScroller : ControlBase
 			MCell cell = cells[i];
 			BaseTimer timer = engine.timers[index];
 
-			if (timer.timerType != TimerType.NONE)
+			if (timer.timerType != TimerType.None)
 			{
 				cell.display.UpdateDisplay(timer);
 
 				int state = 0;
-				if (timer.state == TimerState.New || timer.state == TimerState.Paused)
+				if (timer.state == TimerState.Reseted || timer.state == TimerState.Paused)
 				{
 					state = 0;
 				}
@@ -791,7 +791,7 @@ public class PageScroller : ControlBase
 			// Stops at the first cell whose collider contains the point.
 			if (cell.collider2d.OverlapPoint(cursor))
 			{
-				if (timer.timerType != TimerType.NONE)
+				if (timer.timerType != TimerType.None)
 				{
 					if (!cell.isDisabled)
 					{

@@ -202,7 +202,7 @@ public class SandTimerController : MonoBehaviour
                 timer.Stop();
                 toWarm(false);
             }
-            else if (timer.state == TimerState.Paused || timer.state == TimerState.Stopped)
+            else if (timer.state == TimerState.Paused || timer.state == TimerState.Reseted)
             {
                 timer.Play();
                 toCold(false);

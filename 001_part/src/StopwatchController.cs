@@ -214,7 +214,7 @@ public class StopwatchController : MonoBehaviour
 				timer.Stop();
 				toWarm(false);
 			}
-			else if (timer.state == TimerState.Paused || timer.state == TimerState.Finished)
+			else if (timer.state == TimerState.Paused || timer.state == TimerState.Reseted)
 			{
 				timer.Play();
 				toCold(false);
@@ -228,7 +228,7 @@ public class StopwatchController : MonoBehaviour
 				timer.Stop();
 				toWarm(false);
 			}
-			else if (timer.state == TimerState.Paused || timer.state == TimerState.Finished)
+			else if (timer.state == TimerState.Paused || timer.state == TimerState.Reseted)
 			{
 				timer.Play();
 				toCold(false);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Languages of the strings files, named "strings_" + language.
+/// </summary>
+public enum TLang { en, ru };

@@ -1,0 +1,30 @@
+// GoogleMobileAds stand-in: the ad service is not rebuilt; the banner loads no ad and prints
+// when it is shown or hidden.
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+	public enum AdPosition { Top, Bottom }
+
+	public class AdSize
+	{
+		public static readonly AdSize SmartBanner = new AdSize();
+	}
+
+	public class AdRequest
+	{
+		public class Builder
+		{
+			public AdRequest Build() { return new AdRequest(); }
+		}
+	}
+
+	public class BannerView
+	{
+		readonly string unitId;
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { unitId = adUnitId; }
+		public void LoadAd(AdRequest request) { }
+		public void Show() { Debug.Log("[ad] banner shown"); }
+		public void Hide() { Debug.Log("[ad] banner hidden"); }
+	}
+}
