@@ -24,7 +24,7 @@ namespace GoogleMobileAds.Api
 		readonly string unitId;
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { unitId = adUnitId; }
 		public void LoadAd(AdRequest request) { }
-		public void Show() { Debug.Log("[ad] banner shown"); }
-		public void Hide() { Debug.Log("[ad] banner hidden"); }
+		public void Show() { Engine.Print("[ad] banner shown"); }
+		public void Hide() { Engine.Print("[ad] banner hidden"); }
 	}
 }

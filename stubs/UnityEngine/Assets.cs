@@ -194,7 +194,8 @@ namespace UnityEngine
 		static Object Make(GameObject go, Type type, string name)
 		{
 			if (typeof(Camera).IsAssignableFrom(type) || IsSingleton(type) || FillSkips(type)) return null;
-			if (type != typeof(GameObject))
+			// Every object has a Transform, so a Transform field always names another object.
+			if (type != typeof(GameObject) && type != typeof(Transform))
 			{
 				Component own = go.GetComponent(type);
 				if (own != null) return own;

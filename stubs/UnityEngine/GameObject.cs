@@ -112,6 +112,11 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(false); }
 		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
+		public T GetComponentInParent<T>() where T : Component
+		{
+			for (Transform t = transform; t != null; t = t.parent) { T c = t.GetComponent<T>(); if (c != null) return c; }
+			return null;
+		}
 	}
 
 	public class Behaviour : Component

@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		/// <summary>Where device and log lines go: standard output unless the host sets another.</summary>
 		public static TextWriter Out = Console.Out;
-		internal static void Print(string line) { Out.WriteLine(line); Out.Flush(); }
+		public static void Print(string line) { Out.WriteLine(line); Out.Flush(); }
 	}
 
 	public static class Time

@@ -28,3 +28,30 @@ static class Stage
 		do { Thread.Sleep(33); Engine.Frame(); } while (Time.realtimeSinceStartup < end);
 	}
 }
+
+// The program as a user starts it: player/'s own start, fresh PlayerPrefs unless kept, and
+// its typed commands; Log holds everything it printed.
+class Session
+{
+	public readonly System.IO.StringWriter Log = new System.IO.StringWriter();
+	public readonly Player Player;
+	public string PrefsFile;
+
+	public Session(string prefsFile = null)
+	{
+		PrefsFile = prefsFile ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+		Environment.SetEnvironmentVariable("PLAYERPREFS", PrefsFile);
+		Player = new Player(Log);
+		Player.Start();
+	}
+
+	/// <summary>Runs the commands, one a line, and returns what they printed.</summary>
+	public string Do(params string[] commands)
+	{
+		int from = Log.GetStringBuilder().Length;
+		foreach (string c in commands) Player.Execute(c);
+		return Log.ToString().Substring(from);
+	}
+
+	public string Screen() { return Player.Show(); }
+}
