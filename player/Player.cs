@@ -87,10 +87,11 @@ public class Player
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	// NAME's parts, the last being the object's own name, in order along its path.
+	// NAME's parts, the last being the object's own name (or the text it shows), in order along its path.
 	static bool Matches(Transform t, string[] parts)
 	{
-		if (t.name != parts[parts.Length - 1]) return false;
+		TextMesh text = t.GetComponent<TextMesh>();
+		if (t.name != parts[parts.Length - 1] && (text == null || text.text != parts[parts.Length - 1])) return false;
 		int i = parts.Length - 2;
 		for (Transform p = t.parent; p != null && i >= 0; p = p.parent) if (p.name == parts[i]) i--;
 		return i < 0;
@@ -165,6 +166,16 @@ public class Player
 	static void Walk(Transform t, StringBuilder b)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
+		// A scroller's rows show only inside its window; a roller shows the number on its line.
+		ControlHitBoxFilter window = t.parent != null && t.parent.parent != null ? t.parent.parent.GetComponent<ControlHitBoxFilter>() : null;
+		if (window != null && !window.HitBoxFilter(null, Camera.main.WorldToScreenPoint(t.position))) return;
+		ControlScrollerRoller roller = t.GetComponent<ControlScrollerRoller>();
+		if (roller != null && roller.textItems != null)
+		{
+			RollerRow row = roller.textItems[roller.currentIx + 2].GetComponent<RollerRow>();
+			b.AppendLine(t.name + ": " + row.s1.name.Substring(1) + row.s2.name.Substring(1));
+			return;
+		}
 		TextMesh text = t.GetComponent<TextMesh>();
 		if (text != null && !string.IsNullOrEmpty(text.text)) b.AppendLine(text.text);
 		TimerDisplay display = t.GetComponent<TimerDisplay>();
