@@ -167,7 +167,7 @@ public class Player
 	{
 		if (!t.gameObject.activeInHierarchy) return;
 		// A scroller's rows show only inside its window; a roller shows the number on its line.
-		ControlHitBoxFilter window = t.parent != null && t.parent.parent != null ? t.parent.parent.GetComponent<ControlHitBoxFilter>() : null;
+		ControlHitBoxFilter window = t.parent != null && t.parent.parent != null ? t.parent.parent.GetComponent<ControlBase>() as ControlHitBoxFilter : null;
 		if (window != null && !window.HitBoxFilter(null, Camera.main.WorldToScreenPoint(t.position))) return;
 		ControlScrollerRoller roller = t.GetComponent<ControlScrollerRoller>();
 		if (roller != null && roller.textItems != null)
