@@ -337,6 +337,8 @@ public class FXMusic : MonoBehaviour {
                         }
                         playlistClipsContainers     = null;
                         playlistClipsNames          = null;
+                        isLoaded = false;
+                        isPaused = false;
                     }
                     else
                     {

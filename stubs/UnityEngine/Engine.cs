@@ -89,7 +89,8 @@ namespace UnityEngine
 			Each("Update");
 			foreach (Coroutine c in coroutines.ToArray())
 				if (c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) coroutines.Remove(c);
-				else if (!c.Step()) coroutines.Remove(c);
+				// As in Unity, one started this frame ran to its first yield already and resumes next frame.
+				else if (c.startFrame != Time.frameCount && !c.Step()) coroutines.Remove(c);
 			foreach (var inv in invokes.ToArray())
 				if (inv.at <= Time.time && invokes.Remove(inv) && !inv.mb.destroyed) Call(inv.mb, inv.name);
 			Each("LateUpdate");
@@ -206,7 +207,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = mb, routine = routine, methodName = name };
+			Coroutine c = new Coroutine { owner = mb, routine = routine, methodName = name, startFrame = Time.frameCount };
 			if (c.Step()) coroutines.Add(c);
 			return c;
 		}

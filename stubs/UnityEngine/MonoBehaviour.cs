@@ -24,6 +24,7 @@ namespace UnityEngine
 		internal float resumeAt = -1f;
 		internal Coroutine waitingFor;
 		internal bool done;
+		internal int startFrame;
 
 		// Runs the routine up to its next yield; false once it has finished.
 		internal bool Step()

@@ -34,7 +34,6 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 	protected override void Awake()
 	{
 		base.Awake();
-		mesh = null;
 		Build();
 	}
 

@@ -16,8 +16,6 @@ public class tk2dSprite : tk2dBaseSprite
 	protected override void Awake()
 	{
 		base.Awake();
-		// A copy made by Instantiate starts with its own mesh rather than the original's.
-		mesh = null;
 		Build();
 	}
 

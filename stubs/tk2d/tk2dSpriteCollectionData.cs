@@ -19,12 +19,14 @@ public class tk2dSpriteCollectionData
 	public tk2dSpriteDefinition[] spriteDefinitions = new tk2dSpriteDefinition[0];
 	public bool premultipliedAlpha = false;
 	// One material for every definition, as a collection with a single atlas has.
-	public Material material = null;
+	public Material material;
 
 	private Dictionary<string, int> idsByName = new Dictionary<string, int>();
 
 	public tk2dSpriteCollectionData()
 	{
+		material = new Material(Shader.Find("tk2d/BlendVertexColor"));
+		material.name = "tk2dPlaceholder";
 		GetSpriteIdByName("blank");
 	}
 

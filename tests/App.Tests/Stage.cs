@@ -11,8 +11,16 @@ static class Stage
 {
 	public static StringWriter Output;
 
+	// A new process in Unity: the app's static UI state starts over too.
+	public static void NewProcess()
+	{
+		typeof(UIManager).GetField("_inst", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+		typeof(DialogBase).GetField("zCurrentOrder", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 0);
+	}
+
 	public static void Fresh()
 	{
+		NewProcess();
 		Engine.Reset();
 		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 		Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
@@ -39,6 +47,7 @@ class Session
 
 	public Session(string prefsFile = null)
 	{
+		Stage.NewProcess();
 		PrefsFile = prefsFile ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 		Environment.SetEnvironmentVariable("PLAYERPREFS", PrefsFile);
 		Player = new Player(Log);
