@@ -32,6 +32,8 @@ public static partial class Scenes
 		te.content1 = te.scroller1.content;
 		te.content2 = te.scroller2.content;
 		te.content3 = te.scroller3.content;
+		// The rename dialog's field is wide enough for a name of 20 letters.
+		((GameObject)Resources.Load("DialogTextInputD", typeof(GameObject))).GetComponent<DialogTextInput>().fieldInputText.fieldLength = 80f;
 
 		// Each list shows five rows of 13.2 from its top row at 52; a row's button sits on the row.
 		AlarmEditorController alarms = engine.alarmEditorView.GetComponent<AlarmEditorController>();
