@@ -63,9 +63,7 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 	}
 
 	public class TextAsset : Object
@@ -219,8 +217,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
-		public bool loop, playOnAwake = true, mute;
+		public float volume = 1f;
+		public bool loop, playOnAwake = true;
 		[NonSerialized] bool playing;
 		[NonSerialized] float startedAt, pausedAt;
 
@@ -251,6 +249,5 @@ namespace UnityEngine
 			pausedAt = time; playing = false;
 			Engine.Print("[audio] pause " + ClipName);
 		}
-		public void PlayOneShot(AudioClip c) { Engine.Print("[audio] play " + (c != null ? c.name : "(none)")); }
 	}
 }

@@ -61,8 +61,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
 		public T GetComponent<T>() where T : Component { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
-		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>() where T : Component { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
@@ -72,7 +70,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
-		public T GetComponentInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
 		static void Collect<T>(Transform t, bool includeInactive, List<T> result) where T : Component
 		{
 			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
@@ -82,12 +79,7 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-
-		public void SendMessage(string methodName) { foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb) Engine.Call(mb, methodName); }
-		public static GameObject Find(string name) { return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
 	}
 
 	public class Component : Object
@@ -100,18 +92,12 @@ namespace UnityEngine
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public Renderer renderer { get { return owner.renderer; } }
 		public Camera camera { get { return owner.camera; } }
-		public Collider2D collider2D { get { return owner.collider2D; } }
 		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
-		public AudioSource audio { get { return owner.audio; } }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(false); }
-		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public T GetComponentInParent<T>() where T : Component
 		{
 			for (Transform t = transform; t != null; t = t.parent) { T c = t.GetComponent<T>(); if (c != null) return c; }
@@ -140,7 +126,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
 		public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
 		public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-		public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -152,7 +137,6 @@ namespace UnityEngine
 			get { return parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; }
 			set { localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue); } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -160,19 +144,16 @@ namespace UnityEngine
 			Vector3 v = localRotationValue * Vector3.Scale(localScaleValue, p) + localPositionValue;
 			return parentValue == null ? v : parentValue.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = parentValue == null ? p : parentValue.InverseTransformPoint(p);
 			v = Quaternion.Inverse(localRotationValue) * (v - localPositionValue);
 			return new Vector3(Div(v.x, localScaleValue.x), Div(v.y, localScaleValue.y), Div(v.z, localScaleValue.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
 		public void Rotate(Vector3 eulers) { localRotationValue = localRotationValue * Quaternion.Euler(eulers); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Translate(Vector3 d) { localPositionValue += d; }
 
 		public Transform parent
 		{
@@ -191,12 +172,9 @@ namespace UnityEngine
 				Engine.ActiveChanged(gameObject, was);
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 		public Transform FindChild(string name) { return Find(name); }
 		public Transform Find(string path)

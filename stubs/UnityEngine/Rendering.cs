@@ -7,28 +7,17 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 6.83f;
-		public float depth;
 		public int cullingMask = -1;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
 
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
 
 		/// <summary>The enabled camera tagged MainCamera on an active object.</summary>
 		public static Camera main
 		{
-			get { return allCameras.FirstOrDefault(c => c.tag == "MainCamera"); }
-		}
-		public static Camera[] allCameras
-		{
-			get { return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray(); }
+			get { return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera").SelectMany(g => g.GetComponents<Camera>()).FirstOrDefault(c => c.enabled); }
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -43,8 +32,6 @@ namespace UnityEngine
 			return new Vector3(((p.x - o.x) / (orthographicSize * aspect) + 1f) / 2f * Screen.width,
 				((p.y - o.y) / orthographicSize + 1f) / 2f * Screen.height, p.z - o.z);
 		}
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
 	}
 
 	public class Shader : Object
@@ -52,16 +39,11 @@ namespace UnityEngine
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
-	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture { }
-
 	public class Material : Object
 	{
-		public Shader shader;
 		public Color color = Color.white;
-		public Texture mainTexture;
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
+		public Material(Shader shader) { }
+		public Material(Material source) { color = source.color; name = source.name; }
 	}
 
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
@@ -73,7 +55,6 @@ namespace UnityEngine
 		public Vector3[] normals = new Vector3[0];
 		public Vector4[] tangents = new Vector4[0];
 		public Vector2[] uv = new Vector2[0];
-		public Vector2[] uv2 = new Vector2[0];
 		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
@@ -85,9 +66,8 @@ namespace UnityEngine
 		}
 		public int vertexCount { get { return vertices.Length; } }
 
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; bounds = new Bounds(); }
+		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; bounds = new Bounds(); }
 		public void SetTriangles(int[] indices, int submesh) { triangles = indices; }
-		public void MarkDynamic() { }
 		public void RecalculateBounds()
 		{
 			if (vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -95,7 +75,6 @@ namespace UnityEngine
 			foreach (Vector3 v in vertices) b.Encapsulate(v);
 			bounds = b;
 		}
-		public void RecalculateNormals() { normals = vertices.Select(v => new Vector3(0, 0, -1)).ToArray(); }
 	}
 
 	public class MeshFilter : Component
@@ -109,7 +88,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material sharedMaterial;
 		[NonSerialized] Material instance;
-		public int sortingOrder;
 
 		/// <summary>Like Unity, the renderer's own copy of its shared material.</summary>
 		public Material material
@@ -121,7 +99,6 @@ namespace UnityEngine
 			}
 			set { instance = sharedMaterial = value; }
 		}
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		/// <summary>World bounds: the text's extent for a TextMesh, else the mesh's bounds.</summary>
 		public Bounds bounds
@@ -142,8 +119,6 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
 
 	public struct CharacterInfo
 	{
@@ -174,10 +149,6 @@ namespace UnityEngine
 		public float characterSize = 1f;
 		public int fontSize;
 		public FontStyle fontStyle;
-		public float lineSpacing = 1f, offsetZ, tabSize = 4f;
-		public TextAnchor anchor = TextAnchor.UpperLeft;
-		public TextAlignment alignment;
-		public bool richText = true;
 		public Font font = defaultFont;
 
 		// A glyph is GlyphWidth * 0.384 world units at character size 1, the width that Str's
@@ -187,16 +158,14 @@ namespace UnityEngine
 			string[] lines = (text ?? "").Split('\n');
 			float unit = Font.GlyphWidth * characterSize * 0.1f / 0.26041666f;
 			Vector3 s = transform.lossyScale;
-			Vector3 size = new Vector3(lines.Max(l => l.Length) * unit * Math.Abs(s.x), lines.Length * unit * 2f * lineSpacing * Math.Abs(s.y), 0f);
-			int col = (int)anchor % 3, row = (int)anchor / 3;
-			Vector3 center = transform.position + new Vector3((1 - col) * size.x / 2f, (row - 1) * size.y / 2f, 0f);
-			return new Bounds(center, size);
+			Vector3 size = new Vector3(lines.Max(l => l.Length) * unit * Math.Abs(s.x), lines.Length * unit * 2f * Math.Abs(s.y), 0f);
+			// Anchored at its upper left corner, TextMesh's default.
+			return new Bounds(transform.position + new Vector3(size.x / 2f, -size.y / 2f, 0f), size);
 		}
 	}
 
-	public class Collider : Component { public bool enabled = true; public bool isTrigger; }
+	public class Collider : Component { public bool enabled = true; }
 	public class BoxCollider : Collider { public Vector3 center = Vector3.zero, size = Vector3.one; }
-	public class MeshCollider : Collider { public Mesh sharedMesh; }
 
 	public class Collider2D : Behaviour
 	{
@@ -222,12 +191,10 @@ namespace UnityEngine
 		public float duration = 1f;
 		[NonSerialized] bool playing;
 		[NonSerialized] float startedAt;
-		public bool isPlaying { get { return IsAlive(); } }
 		public void Play() { playing = true; startedAt = Time.time; }
 		public void Stop() { playing = false; }
 		public void Clear() { }
-		public bool IsAlive() { return playing && (loop || Time.time - startedAt < duration); }
-		public bool IsAlive(bool withChildren) { return IsAlive(); }
+		public bool IsAlive(bool withChildren) { return playing && (loop || Time.time - startedAt < duration); }
 	}
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
@@ -245,7 +212,6 @@ namespace UnityEngine
 			get { return activeValue; }
 			set { activeValue = value; if (!value && open == this) open = null; }
 		}
-		public static bool visible { get { return open != null; } }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string placeholder = "")
 		{
@@ -264,7 +230,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		protected readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
@@ -283,7 +249,6 @@ namespace UnityEngine
 			Engine.Print("[android] " + className + "." + methodName + "(" + string.Join(", ", args.Select(a =>
 				a is AndroidJavaObject o ? o.className : a is string s ? "\"" + s + "\"" : Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture))) + ")");
 		}
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

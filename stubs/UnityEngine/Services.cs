@@ -48,8 +48,6 @@ namespace UnityEngine
 		public static int sleepTimeout { get; set; }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
@@ -75,7 +73,6 @@ namespace UnityEngine
 		static List<Touch> current = new List<Touch>();
 		static readonly List<Touch> queued = new List<Touch>();
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), queuedKeys = new HashSet<KeyCode>();
-		static string typed = "", queuedTyped = "";
 		static bool mouseDown, mouseHeld, mouseUp;
 		static Vector3 mouse;
 
@@ -88,8 +85,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
-		public static string inputString { get { return typed; } }
+		// Text typed on a hardware keyboard; a phone has none, its typing goes through TouchScreenKeyboard.
+		public static string inputString { get { return ""; } }
 
 		/// <summary>The host's touch for the next frame; a held touch stays Stationary until fed again.</summary>
 		public static void FeedTouch(int fingerId, Vector2 position, TouchPhase phase)
@@ -98,7 +95,6 @@ namespace UnityEngine
 			queued.Add(new Touch { fingerId = fingerId, position = position, phase = phase, tapCount = 1 });
 		}
 		public static void FeedKey(KeyCode key) { queuedKeys.Add(key); }
-		public static void FeedString(string text) { queuedTyped += text; }
 
 		internal static void BeginFrame()
 		{
@@ -127,10 +123,9 @@ namespace UnityEngine
 				mouseHeld = !mouseUp;
 			}
 			keys.Clear(); keys.UnionWith(queuedKeys); queuedKeys.Clear();
-			typed = queuedTyped; queuedTyped = "";
 		}
 		internal static void EndFrame() { }
-		internal static void Reset() { current.Clear(); queued.Clear(); keys.Clear(); queuedKeys.Clear(); typed = queuedTyped = ""; mouseDown = mouseUp = mouseHeld = false; }
+		internal static void Reset() { current.Clear(); queued.Clear(); keys.Clear(); queuedKeys.Clear(); mouseDown = mouseUp = mouseHeld = false; }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -191,7 +186,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Print("[log] " + message); }
-		public static void LogWarning(object message) { Engine.Print("[warning] " + message); }
 		public static void LogError(object message) { Engine.Print("[error] " + message); }
 		public static void LogException(Exception e) { Engine.Print("[error] " + e); }
 	}
