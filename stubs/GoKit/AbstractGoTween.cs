@@ -11,7 +11,6 @@ public abstract class AbstractGoTween
 	public bool autoRemoveOnComplete { get; set; }
 	public float totalElapsedTime { get; private set; }
 	public float totalDuration { get { return iterations < 0 ? float.PositiveInfinity : duration * iterations; } }
-	public bool isRunning { get { return state == GoTweenState.Running; } }
 
 	internal bool isChild;
 	internal bool isRegistered;
