@@ -111,7 +111,7 @@ public class ListJobTests
 	{
 		Session app = new Session();
 		app.Do("tap btnTitle", "tap buttonStartAll");
-		Assert.Contains("Exit Cool Multi Timer?", app.Do("key escape", "show"));
+		Assert.Contains("Exit " + TimerEngine.Instance.AppName() + "?", app.Do("key escape", "show"));
 		app.Do("tap buttonCancel");
 		Assert.DoesNotContain("DialogExit", app.Screen());
 		string said = app.Do("key escape", "tap buttonYes");
@@ -127,7 +127,7 @@ public class ListJobTests
 		Session app = new Session();
 		app.Do("tap btnClose");
 		Assert.Contains("== aboutView", app.Screen());
-		Assert.Contains("Cool Multi Timer v1.01", app.Screen());
+		Assert.Contains(TimerEngine.Instance.AppName() + " v1.01", app.Screen());
 		Assert.Contains("[url] https://www.facebook.com/", app.Do("tap btnFacebook"));
 		Assert.Contains("[url] ", app.Do("tap btnMore"));
 		app.Do("tap btnClose");

@@ -128,7 +128,7 @@ public class TimerScreenJobTests
 		Assert.Contains("Split time mode", Screen(app));
 		app.Do("wait 2.2");
 		Assert.Contains("005\n" + Row(sw.stopwatchList[4]) + "\n. . ", Screen(app));
-		Assert.Contains("[android] com.midaria.cooltimer.Bridge.CopyTextToClipboard(com.unity3d.player.UnityPlayer.currentActivity, \"001>  " + Copied(sw.StopwatchLapTime(0)) + "\n002>  ",
+		Assert.Contains(".Bridge.CopyTextToClipboard(com.unity3d.player.UnityPlayer.currentActivity, \"001>  " + Copied(sw.StopwatchLapTime(0)) + "\n002>  ",
 			app.Do("tap btnComplexCopy").Replace("\r", ""));
 
 		app.Do("tap btnComplexPlayStop", "tap btnReset2", "tap btnSwitchView");
@@ -224,7 +224,7 @@ public class TimerScreenJobTests
 		// no stopwatch and no finished timer.
 		string log = app.Do("pause");
 		Assert.Contains("[audio] stop Piano", log);
-		const string bundle = @", ""com\.midaria\.coolmultitimer""\)";
+		string bundle = ", \"" + System.Text.RegularExpressions.Regex.Escape(TimerEngine.Instance.BundleName()) + "\"\\)";
 		Assert.Matches(@"ScheduleNotification\(com\.unity3d\.player\.UnityPlayer\.currentActivity, 5[89], ""Hourglass"", 10, 1, """"" + bundle, log);
 		Assert.Matches(@"ScheduleNotification\([^,]+, 269[89], ""Kitchen Timer"", 11, 2, ""cooldown""" + bundle, log);
 		Assert.Matches(@"ScheduleNotification\([^,]+, 17[89], ""Countdown"", 12, 3, ""alarmclock""" + bundle, log);
@@ -236,7 +236,7 @@ public class TimerScreenJobTests
 		Assert.DoesNotContain("ScheduleNotification", log);
 
 		app.Do("key escape", "key escape");
-		Assert.Contains("Exit Cool Multi Timer?", Screen(app));
+		Assert.Contains("Exit " + TimerEngine.Instance.AppName() + "?", Screen(app));
 		log = app.Do("tap buttonYes");
 		Assert.Equal(3, log.Split("ScheduleNotification").Length - 1);
 		Assert.Contains("[app] quit", log);
