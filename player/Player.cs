@@ -152,7 +152,7 @@ public class Player
 		foreach (DialogBase d in dialogs) List(d.transform, b);
 		TimerEngine engine = TimerEngine.Instance;
 		if (engine != null)
-			foreach (GameObject view in new[] { engine.startView, engine.multiTimerView, engine.sandTimerView, engine.kitchenTimerView, engine.countdownView, engine.stopwatchView, engine.timeEditorView, engine.alarmEditorView, engine.aboutView })
+			foreach (GameObject view in Scenes.Views(engine))
 				if (view != null && view.activeInHierarchy) List(view.transform, b);
 		return b.ToString();
 	}

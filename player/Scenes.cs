@@ -16,6 +16,12 @@ public static partial class Scenes
 		Engine.RegisterScene("sceneMain", BuildMain);
 	}
 
+	/// <summary>TimerEngine's nine views, in the order its fields hold them.</summary>
+	public static GameObject[] Views(TimerEngine engine)
+	{
+		return new[] { engine.startView, engine.multiTimerView, engine.sandTimerView, engine.kitchenTimerView, engine.countdownView, engine.stopwatchView, engine.timeEditorView, engine.alarmEditorView, engine.aboutView };
+	}
+
 	static Camera NewCamera(string name, string tag)
 	{
 		GameObject go = new GameObject(name);
@@ -79,7 +85,7 @@ public static partial class Scenes
 		alarms.prefabAlarmRow2 = Prefab<AlarmRow>("alarmRow2");
 		View<AboutView>("aboutView", out engine.aboutView);
 
-		foreach (GameObject view in new[] { engine.startView, engine.multiTimerView, engine.sandTimerView, engine.kitchenTimerView, engine.countdownView, engine.stopwatchView, engine.timeEditorView, engine.alarmEditorView, engine.aboutView })
+		foreach (GameObject view in Views(engine))
 		{
 			Engine.Fill(view);
 			foreach (TimerDisplay display in view.GetComponentsInChildren<TimerDisplay>(true)) PlainDisplay(display);

@@ -13,14 +13,14 @@ public class GoTweenConfig
 	// A Color property or field of the target, found by name (e.g. tk2dSprite.color, TextMesh.color).
 	public GoTweenConfig colorProp(string propertyName, Color endValue, bool isRelative = false)
 	{
-		properties.Add(new GoColorMemberProperty(propertyName, endValue, isRelative));
+		properties.Add(GoMemberProperty<Color>.color(propertyName, endValue, isRelative));
 		return this;
 	}
 
 	// A float property or field of the target, found by name.
 	public GoTweenConfig floatProp(string propertyName, float endValue, bool isRelative = false)
 	{
-		properties.Add(new GoFloatMemberProperty(propertyName, endValue, isRelative));
+		properties.Add(GoMemberProperty<float>.single(propertyName, endValue, isRelative));
 		return this;
 	}
 

@@ -112,60 +112,40 @@ internal class GoTransformVectorProperty : GoTweenProperty
 	public override string describe() { return _kind == Kind.LocalScale ? "scale" : "localPosition"; }
 }
 
-internal class GoColorMemberProperty : GoTweenProperty
+// A Color or float property or field found by name on the target, such as tk2dSprite.color.
+internal class GoMemberProperty<T> : GoTweenProperty
 {
 	readonly string _name;
-	readonly Color _value;
-	Func<Color> _get;
-	Action<Color> _set;
-	Color _start, _end;
+	readonly T _value;
+	readonly Func<T, T, T> _add;
+	readonly Func<T, T, float, T> _lerp;
+	Func<T> _get;
+	Action<T> _set;
+	T _start, _end;
 
-	public GoColorMemberProperty(string name, Color value, bool isRelative)
+	GoMemberProperty(string name, T value, bool isRelative, Func<T, T, T> add, Func<T, T, float, T> lerp)
 	{
 		_name = name;
 		_value = value;
 		this.isRelative = isRelative;
+		_add = add;
+		_lerp = lerp;
 	}
+
+	public static GoMemberProperty<Color> color(string name, Color value, bool isRelative) { return new GoMemberProperty<Color>(name, value, isRelative, add, lerp); }
+	public static GoMemberProperty<float> single(string name, float value, bool isRelative) { return new GoMemberProperty<float>(name, value, isRelative, (a, b) => a + b, lerp); }
 
 	public override bool prepare(object target)
 	{
 		if (!bindMember(target, _name, out _get, out _set)) return false;
 		_start = _get();
-		_end = isRelative ? add(_start, _value) : _value;
+		_end = isRelative ? _add(_start, _value) : _value;
 		return true;
 	}
 
-	public override void apply(float factor) { if (_set != null) _set(lerp(_start, _end, factor)); }
+	public override void apply(float factor) { if (_set != null) _set(_lerp(_start, _end, factor)); }
 
-	public override string describe() { return "Color " + _name; }
-}
-
-internal class GoFloatMemberProperty : GoTweenProperty
-{
-	readonly string _name;
-	readonly float _value;
-	Func<float> _get;
-	Action<float> _set;
-	float _start, _end;
-
-	public GoFloatMemberProperty(string name, float value, bool isRelative)
-	{
-		_name = name;
-		_value = value;
-		this.isRelative = isRelative;
-	}
-
-	public override bool prepare(object target)
-	{
-		if (!bindMember(target, _name, out _get, out _set)) return false;
-		_start = _get();
-		_end = isRelative ? _start + _value : _value;
-		return true;
-	}
-
-	public override void apply(float factor) { if (_set != null) _set(lerp(_start, _end, factor)); }
-
-	public override string describe() { return "float " + _name; }
+	public override string describe() { return (typeof(T) == typeof(Color) ? "Color " : "float ") + _name; }
 }
 
 internal class GoMaterialColorProperty : GoTweenProperty

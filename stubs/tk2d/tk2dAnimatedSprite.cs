@@ -8,8 +8,4 @@ using UnityEngine;
 [AddComponentMenu("2D Toolkit/Sprite/tk2dAnimatedSprite")]
 public class tk2dAnimatedSprite : tk2dSprite
 {
-	protected override void UpdateMaterial()
-	{
-		base.UpdateMaterial();
-	}
 }

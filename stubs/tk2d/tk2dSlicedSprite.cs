@@ -5,18 +5,14 @@ using UnityEngine;
 /// A sprite sized in texels by dimensions rather than by its definition: its quad, centred on
 /// the origin, is dimensions times the definition's texel size times scale (what
 /// UIManager.SpriteSize measures). Without art the nine slices would all be blank, so it is drawn
-/// as a single quad. Dimensions start at the definitions' nominal 100 x 100 texels.
+/// as a single quad, a tk2dSprite whose quad comes from its dimensions. Dimensions start at the
+/// definitions' nominal 100 x 100 texels.
 /// </summary>
 [AddComponentMenu("2D Toolkit/Sprite/tk2dSlicedSprite")]
-[RequireComponent(typeof(MeshRenderer))]
-[RequireComponent(typeof(MeshFilter))]
-public class tk2dSlicedSprite : tk2dBaseSprite
+public class tk2dSlicedSprite : tk2dSprite
 {
 	[SerializeField]
 	private Vector2 _dimensions = new Vector2(tk2dSpriteCollectionData.PlaceholderTexels, tk2dSpriteCollectionData.PlaceholderTexels);
-
-	private Mesh mesh;
-	private Vector3[] meshVertices;
 
 	public Vector2 dimensions
 	{
@@ -29,12 +25,6 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 				UpdateVertices();
 			}
 		}
-	}
-
-	protected override void Awake()
-	{
-		base.Awake();
-		Build();
 	}
 
 	public override Bounds GetBounds()
@@ -63,33 +53,5 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 		};
 		CommitQuadMesh(ref mesh, meshVertices);
 		UpdateMaterial();
-	}
-
-	protected override void UpdateGeometry()
-	{
-		Build();
-	}
-
-	protected override void UpdateVertices()
-	{
-		Build();
-	}
-
-	protected override void UpdateColors()
-	{
-		if (mesh == null || meshVertices == null)
-			Build();
-		else
-			mesh.colors32 = VertexColors(meshVertices.Length);
-	}
-
-	protected override void UpdateMaterial()
-	{
-		ApplyDefinitionMaterial();
-	}
-
-	protected override int GetCurrentVertexCount()
-	{
-		return 4;
 	}
 }

@@ -10,8 +10,8 @@ using UnityEngine;
 [RequireComponent(typeof(MeshFilter))]
 public class tk2dSprite : tk2dBaseSprite
 {
-	private Mesh mesh;
-	private Vector3[] meshVertices;
+	protected Mesh mesh;
+	protected Vector3[] meshVertices;
 
 	protected override void Awake()
 	{
