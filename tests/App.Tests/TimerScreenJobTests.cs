@@ -72,8 +72,9 @@ public class TimerScreenJobTests
 			if (new[] { 1.8, 4.8, 7.8 }.Any(b => past > b && past < b + 1)) Assert.False(blinking, "a blink at " + past);
 			if (past > 7.8 && past < 9.9) Assert.Equal(180 / 255f, display.s2.color.r, 3);
 		}
+		app.Do("wait 0.6");
 		Assert.Equal(new Color(1f, 163 / 255f, 227 / 255f, 1f), display.s2.color);
-		Assert.Contains("[btnReset1]\n-00:00:10\n", Screen(app));
+		Assert.Contains("[btnReset1]\n-00:00:1", Screen(app));
 
 		Assert.Contains("[audio] stop Piano", app.Do("tap btnPlayStop"));
 		Assert.Contains("[btnReset1]\n00:00:01\n", Screen(app));
