@@ -97,6 +97,12 @@ public static partial class Scenes
 		list.cellHint.gameObject.SetActive(false);
 		list.cellHintTxt.text = "Tap an empty cell to add a timer";
 		list.txtDeleteMode.text = "Tap a timer to delete it";
+		// The about view's two panels hold their buttons, so that hiding a panel hides them.
+		AboutView about = engine.aboutView.GetComponent<AboutView>();
+		foreach (Component c in new Component[] { about.btnFree0, about.btnFree1, about.btnFree2, about.btnFree3, about.btnFree4 })
+			c.transform.parent = about.FreeOnlyPanel.transform;
+		foreach (Component c in new Component[] { about.btnCT0, about.btnCT1, about.btnCT2, about.btnCT3, about.btnCT4, about.imgCTandIcon1, about.imgCTandIcon2, about.imgCTandIcon3, about.imgCTandIcon4 })
+			c.transform.parent = about.CTAndFreePanel.transform;
 		SetUpEditors(engine);
 		SetUpTimerScreens(engine);
 	}

@@ -128,6 +128,9 @@ public class ListJobTests
 		app.Do("tap btnClose");
 		Assert.Contains("== aboutView", app.Screen());
 		Assert.Contains(TimerEngine.Instance.AppName() + " v1.01", app.Screen());
+		Assert.Contains("[btnCT4]", app.Screen());
+		Assert.DoesNotContain("[btnFree", app.Screen());
+		Assert.Contains("nothing named btnFree0", app.Do("tap btnFree0"));
 		Assert.Contains("[url] https://www.facebook.com/", app.Do("tap btnFacebook"));
 		Assert.Contains("[url] ", app.Do("tap btnMore"));
 		app.Do("tap btnClose");
