@@ -56,15 +56,6 @@ public abstract class AbstractGoTween
 		Go.unregister(this);
 	}
 
-	// Jumps to the end (of the current iteration when endless) and completes as if it had run there.
-	public void complete()
-	{
-		if (state == GoTweenState.Destroyed || state == GoTweenState.Complete) return;
-		if (iterations >= 0) goTo(totalDuration);
-		else evaluate(isReversed(Math.Max(_iteration, 0)) ? 0f : duration);
-		finish();
-	}
-
 	internal virtual bool hasTarget(object target) { return false; }
 
 	internal void step(float deltaTime)

@@ -2,16 +2,8 @@
 public enum GoEaseType
 {
 	Linear,
-	SineIn, SineOut, SineInOut,
-	QuadIn, QuadOut, QuadInOut,
-	CubicIn, CubicOut, CubicInOut,
-	QuartIn, QuartOut, QuartInOut,
-	QuintIn, QuintOut, QuintInOut,
-	ExpoIn, ExpoOut, ExpoInOut,
-	CircIn, CircOut, CircInOut,
-	BackIn, BackOut, BackInOut,
-	ElasticIn, ElasticOut, ElasticInOut,
-	BounceIn, BounceOut, BounceInOut
+	ExpoInOut,
+	BackOut
 }
 
 public enum GoLoopType

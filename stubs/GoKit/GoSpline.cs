@@ -6,8 +6,6 @@ public abstract class AbstractGoSplineSolver
 {
 	protected List<Vector3> _nodes;
 
-	public List<Vector3> nodes { get { return _nodes; } }
-
 	public abstract void closePath();
 
 	// The point at t in 0..1 along the curve.

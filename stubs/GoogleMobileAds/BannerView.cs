@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom }
 
 	public class AdSize
 	{
@@ -21,8 +21,7 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView
 	{
-		readonly string unitId;
-		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { unitId = adUnitId; }
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 		public void LoadAd(AdRequest request) { }
 		public void Show() { Engine.Print("[ad] banner shown"); }
 		public void Hide() { Engine.Print("[ad] banner hidden"); }

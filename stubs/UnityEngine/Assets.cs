@@ -69,7 +69,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public override string ToString() { return text; }
 	}
 
 	public class AudioClip : Object
@@ -86,18 +85,15 @@ namespace UnityEngine
 
 		internal static void Reset() { loaded.Clear(); }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
 		public static Object Load(string path, Type type)
 		{
 			string key = type.Name + ":" + path;
 			if (loaded.TryGetValue(key, out Object cached) && cached) return cached;
 			Object result = null;
 			string file = Path.Combine(folder, path);
-			if ((type == typeof(AudioClip) || type == typeof(Object)) && File.Exists(file + ".wav")) result = LoadClip(file + ".wav");
-			else if ((type == typeof(TextAsset) || type == typeof(Object)) && File.Exists(file + ".txt")) result = new TextAsset { text = File.ReadAllText(file + ".txt") };
-			else if ((type == typeof(GameObject) || type == typeof(Object)) && File.Exists(file + ".prefab")) result = LoadPrefab(file + ".prefab");
+			if (type == typeof(AudioClip) && File.Exists(file + ".wav")) result = LoadClip(file + ".wav");
+			else if (type == typeof(TextAsset) && File.Exists(file + ".txt")) result = new TextAsset { text = File.ReadAllText(file + ".txt") };
+			else if (type == typeof(GameObject) && File.Exists(file + ".prefab")) result = LoadPrefab(file + ".prefab");
 			if (result == null) return null;
 			result.name = Path.GetFileName(path);
 			loaded[key] = result;

@@ -16,7 +16,6 @@ namespace UnityEngine
 		[NonSerialized] int layerValue;
 		[NonSerialized] string tagValue = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -28,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get { return layerValue; } set { layerValue = value; } }
 		public string tag { get { return tagValue; } set { tagValue = value; } }
 		public bool activeSelf { get { return activeSelfValue; } }
@@ -36,7 +34,6 @@ namespace UnityEngine
 		{
 			get { Transform p = transform.parent; return activeSelfValue && (p == null || p.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -49,7 +46,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (Type r in new[] { req.m_Type0, req.m_Type1 })
 					if (r != null && GetComponent(r) == null) AddComponent(r);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.owner = this;
@@ -69,7 +66,6 @@ namespace UnityEngine
 			Collect(transform, includeInactive, result);
 			return result.ToArray();
 		}
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 		static void Collect<T>(Transform t, bool includeInactive, List<T> result) where T : Component
 		{
 			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
@@ -89,14 +85,10 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public Renderer renderer { get { return owner.renderer; } }
 		public Camera camera { get { return owner.camera; } }
-		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
 
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(false); }
 		public T GetComponentInParent<T>() where T : Component
 		{
@@ -173,7 +165,6 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
-		public int childCount { get { return children.Count; } }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 		public Transform FindChild(string name) { return Find(name); }

@@ -46,7 +46,7 @@ namespace UnityEngine
 		public Material(Material source) { color = source.color; name = source.name; }
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { DontSave = 4, HideAndDontSave = 13 }
 
 	public class Mesh : Object
 	{
@@ -64,7 +64,6 @@ namespace UnityEngine
 			get { return colors.Select(c => (Color32)c).ToArray(); }
 			set { colors = value.Select(c => (Color)c).ToArray(); }
 		}
-		public int vertexCount { get { return vertices.Length; } }
 
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; bounds = new Bounds(); }
 		public void SetTriangles(int[] indices, int submesh) { triangles = indices; }
@@ -118,7 +117,7 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal }
 
 	public struct CharacterInfo
 	{
@@ -164,7 +163,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Collider : Component { public bool enabled = true; }
+	public class Collider : Component { }
 	public class BoxCollider : Collider { public Vector3 center = Vector3.zero, size = Vector3.one; }
 
 	public class Collider2D : Behaviour
@@ -197,7 +196,7 @@ namespace UnityEngine
 		public bool IsAlive(bool withChildren) { return playing && (loop || Time.time - startedAt < duration); }
 	}
 
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum TouchScreenKeyboardType { Default }
 
 	/// <summary>The phone's keyboard: the host's Type fills the open keyboard and presses done.</summary>
 	public class TouchScreenKeyboard
@@ -239,9 +238,7 @@ namespace UnityEngine
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(className + "." + fieldName);
 			return default(T);
 		}
-		public void Call(string methodName, params object[] args) { Print(methodName, args); }
 		public void CallStatic(string methodName, params object[] args) { Print(methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { Print(methodName, args); return default(T); }
 
 		// The app's own Java bridge prints each call; the activity is shown by name.
 		void Print(string methodName, object[] args)

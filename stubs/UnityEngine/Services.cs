@@ -56,17 +56,10 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Menu = 319, Mouse0 = 323
-	}
+	public enum KeyCode { Escape = 27, S = 115 }
 
 	public static class Input
 	{
@@ -92,7 +85,7 @@ namespace UnityEngine
 		public static void FeedTouch(int fingerId, Vector2 position, TouchPhase phase)
 		{
 			queued.RemoveAll(t => t.fingerId == fingerId);
-			queued.Add(new Touch { fingerId = fingerId, position = position, phase = phase, tapCount = 1 });
+			queued.Add(new Touch { fingerId = fingerId, position = position, phase = phase });
 		}
 		public static void FeedKey(KeyCode key) { queuedKeys.Add(key); }
 
@@ -101,7 +94,7 @@ namespace UnityEngine
 			List<Touch> next = new List<Touch>();
 			foreach (Touch t in current)
 				if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled && !queued.Any(q => q.fingerId == t.fingerId))
-					next.Add(new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary, tapCount = 1, deltaTime = Time.unscaledDeltaTime });
+					next.Add(new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary, deltaTime = Time.unscaledDeltaTime });
 			foreach (Touch q in queued)
 			{
 				Touch t = q;
@@ -128,16 +121,14 @@ namespace UnityEngine
 		internal static void Reset() { current.Clear(); queued.Clear(); keys.Clear(); queuedKeys.Clear(); mouseDown = mouseUp = mouseHeld = false; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
+	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, Android = 11 }
+	public enum SystemLanguage { English = 10, Russian = 30 }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying { get { return true; } }
-		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static void Quit() { Engine.quitRequested = true; }
 		public static void OpenURL(string url) { Engine.Print("[url] " + url); }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
@@ -215,9 +206,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0, m_Type1;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 }

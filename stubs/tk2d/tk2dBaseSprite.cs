@@ -104,11 +104,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		return true;
 	}
 
-	public int GetSpriteIdByName(string name)
-	{
-		return Collection.GetSpriteIdByName(name);
-	}
-
 	public tk2dSpriteDefinition GetCurrentSpriteDef()
 	{
 		return Collection.spriteDefinitions[_spriteId];

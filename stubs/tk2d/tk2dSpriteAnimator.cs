@@ -1,22 +1,12 @@
-// tk2d stand-in: tk2dSpriteAnimator, the clip player for a sprite; here a plain clip-time counter.
+// tk2d stand-in: tk2dSpriteAnimator, the clip player for a sprite; without art there is no clip.
 using UnityEngine;
 
 /// <summary>
-/// Counts clip time each LateUpdate; without art there are no frames to show.
+/// Advances its clip each LateUpdate; without art there are no frames to show.
 /// </summary>
 [AddComponentMenu("2D Toolkit/Sprite/tk2dSpriteAnimator")]
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	private float clipTime = 0.0f;
-
-	/// <summary>
-	/// Seconds of clip time advanced so far.
-	/// </summary>
-	public float ClipTimeSeconds
-	{
-		get { return clipTime; }
-	}
-
 	public virtual void LateUpdate()
 	{
 		UpdateAnimation(Time.deltaTime);
@@ -24,6 +14,5 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public virtual void UpdateAnimation(float deltaTime)
 	{
-		clipTime += deltaTime;
 	}
 }

@@ -117,7 +117,7 @@ public class EngineRulesTests
 		Stage.Fresh();
 		FX.Sound.MakeSureCategoriesAreUp(new SFXCategory[1]);
 		Transform ui = FX.Sound.transform.Find("UI");
-		Assert.Equal(4, ui.childCount);
+		Assert.Equal(4, ui.Cast<Transform>().Count());
 
 		for (int i = 0; i < 4; i++) FX.Sound.Play(SFX.ButtonPress);
 		string log = Stage.Output.ToString();

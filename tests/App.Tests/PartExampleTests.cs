@@ -12,6 +12,13 @@ public class PartExampleTests
 		public override float ItemHeight() { return 30; }
 	}
 
+	// Counts the time the animator hands its clip.
+	class CountingUIAnimator : tk2dUISpriteAnimator
+	{
+		public float clipTime;
+		public override void UpdateAnimation(float deltaTime) { clipTime += deltaTime; }
+	}
+
 	static Camera NewCamera()
 	{
 		GameObject go = new GameObject("Main Camera");
@@ -71,11 +78,11 @@ public class PartExampleTests
 		Touch(0, -30, -50, TouchPhase.Began);
 		Touch(0, -30, -50, TouchPhase.Ended);
 		Assert.True(box.isChecked);
-		Assert.Equal(box.sprite.GetSpriteIdByName("on"), box.sprite.spriteId);
+		Assert.Equal(box.sprite.Collection.GetSpriteIdByName("on"), box.sprite.spriteId);
 		Touch(0, -30, -50, TouchPhase.Began);
 		Touch(0, -30, -50, TouchPhase.Ended);
 		Assert.False(box.isChecked);
-		Assert.Equal(box.sprite.GetSpriteIdByName("off"), box.sprite.spriteId);
+		Assert.Equal(box.sprite.Collection.GetSpriteIdByName("off"), box.sprite.spriteId);
 
 		ControlTextInput field = Placed<ControlTextInput>("field", 1);
 		field.fieldLength = 35;
@@ -159,19 +166,17 @@ public class PartExampleTests
 		NewCamera();
 		FPS_2d fps = new GameObject("fps").AddComponent<FPS_2d>();
 		GameObject anim = new GameObject("anim");
-		tk2dUISpriteAnimator uiAnimator = anim.AddComponent<tk2dUISpriteAnimator>();
-		tk2dSpriteAnimator gameAnimator = anim.AddComponent<tk2dSpriteAnimator>();
+		CountingUIAnimator uiAnimator = anim.AddComponent<CountingUIAnimator>();
 		Stage.Run(0.7f);
 		float rate = float.Parse(fps.GetComponent<TextMesh>().text, System.Globalization.CultureInfo.InvariantCulture);
 		Assert.InRange(rate, 5f, 35f);
 
 		Time.timeScale = 0;
 		tk2dUITime.Init();
-		float before = uiAnimator.ClipTimeSeconds, gameBefore = gameAnimator.ClipTimeSeconds;
+		float before = uiAnimator.clipTime;
 		for (int i = 0; i < 10; i++) { Thread.Sleep(20); tk2dUITime.Update(); Engine.Frame(); }
 		Time.timeScale = 1;
-		Assert.InRange(uiAnimator.ClipTimeSeconds - before, 0.15f, 0.67f);
-		Assert.Equal(gameBefore, gameAnimator.ClipTimeSeconds);
+		Assert.InRange(uiAnimator.clipTime - before, 0.15f, 0.67f);
 
 		tk2dAnimatedSpriteAdv sprite = new GameObject("adv").AddComponent<tk2dAnimatedSpriteAdv>();
 		Material glow = new Material((Shader)null);
@@ -204,7 +209,7 @@ public class PartExampleTests
 		UISlicedSprite sliced = new GameObject("panel").AddComponent<UISlicedSprite>();
 		sliced.dimensions = new Vector2(200, 100);
 		m = sliced.GetComponent<MeshFilter>().sharedMesh;
-		Assert.Equal(16, m.vertexCount);
+		Assert.Equal(16, m.vertices.Length);
 		Assert.Equal(new Vector3(0.2f, 0.2f, 0), m.vertices[5]);
 		Assert.Equal(new Vector3(1.8f, 0.8f, 0), m.vertices[10]);
 		Assert.Equal(54, m.triangles.Length);

@@ -45,7 +45,7 @@ public class TweenAndControlTests
 	{
 		Session app = new Session();
 		TimerEngine.Instance.ActivateView(TimerView.StartView);
-		tk2dSprite notif = Object.FindObjectOfType<StartViewController>().activeNotif;
+		tk2dSprite notif = TimerEngine.Instance.startView.GetComponent<StartViewController>().activeNotif;
 		List<float> alphas = new List<float>();
 		float end = Time.realtimeSinceStartup + 3.2f;
 		while (Time.realtimeSinceStartup < end) { app.Player.Frame(); alphas.Add(notif.color.a); }
