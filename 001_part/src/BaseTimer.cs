@@ -231,6 +231,7 @@ public class BaseTimer
 
         state = TimerState.Reseted;
         prevPassedTime = 0;
+        prevPassedTargetTime = 0;
         startTime = 0;
         completition = 0;
         startTime1 = 0;

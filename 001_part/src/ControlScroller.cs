@@ -88,8 +88,10 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 		VelocityTracker velocityTracker = new VelocityTracker();
 		_alwaysInTapRegion = true;
 		for (;;) {
-			if (isDisabled)
+			if (isDisabled) {
+				UIManager.inst.ignoreTouches = false;
 				yield break;
+			}
 			bool cursorActive = true;
 			if (Input.multiTouchEnabled) {
 				if (Input.touchCount > 0) {
@@ -166,8 +168,7 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
         	StartCoroutine("coScrollToOffset");
         }
 
-		// Reset on every normal exit; an exit through isDisabled skips it, which OnDisable and
-		// OnDestroy cover.
+		// Reset on every exit; OnDisable and OnDestroy cover a coroutine stopped with its object.
 		UIManager.inst.ignoreTouches = false;
 	}
 

@@ -88,8 +88,10 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 		VelocityTracker velocityTracker = new VelocityTracker();
 		_alwaysInTapRegion = true;
 		for (;;) {
-			if (isDisabled)
+			if (isDisabled) {
+				UIManager.inst.ignoreTouches = false;
 				yield break;
+			}
 			bool cursorActive = true;
 			if (Input.multiTouchEnabled) {
 				if (Input.touchCount > 0) {

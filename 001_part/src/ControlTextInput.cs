@@ -118,10 +118,8 @@ public class ControlTextInput : ControlBase {
 			foreach (char ch in inputString) {
 				switch (ch) {
 				case '\b':
-					if (text.Length != 0) {
-						// Backspace works from the stored text, so several in one frame, or one
-						// mixed with typed characters, removes only one character.
-						newText = text.Substring(0, text.Length - 1);
+					if (newText.Length != 0) {
+						newText = newText.Substring(0, newText.Length - 1);
 						change = true;
 					}
 					break;

@@ -536,8 +536,8 @@ public class CountdownController : MonoBehaviour
 				else 
 				{
 					// Offset by 2 so the check below starts with secondsPast at -1. Blinks start
-					// at 0, 2, 4 and 6 s (shifted 2, 4, 6 and 8); at 8 s the shifted value is 10
-					// and no new blink starts.
+					// at 0, 3 and 6 s (shifted 2, 5 and 8), as on the other timer screens; the
+					// next would need a shifted value over 10, which the <= 8 bound rejects.
 					currentSecond += 2;
 
 					if (currentSecond > (secondsPast + 2) && currentSecond <= 8)

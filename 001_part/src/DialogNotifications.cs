@@ -311,7 +311,7 @@ public class DialogNotifications : DialogBase {
 			} else if (timer.timerType == TimerType.KitchenTimer) {
 				icon2.SetSprite("btn_kitchentimer");
 			} else {
-				icon2.SetSprite("btn_multiA");
+				icon2.SetSprite("btn_multi");
 			}
 			
 			content.localPosition = new Vector3(0,15,0);

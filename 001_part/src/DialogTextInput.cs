@@ -100,11 +100,10 @@ public class DialogTextInput : DialogBase {
 	
 	private void BtnCancel_Pressed(ControlButton source)
 	{
-		// Cancel also sets queryResult to 1, so a caller cannot tell it from OK by that value.
 		fieldInputText.SelectedChangeEvent -= SelectedChange_fieldTextInput;
 		fieldInputText.HideKeyboard();
 		
-		queryResult = 1;
+		queryResult = 0;
 		CloseDialog();
 	}
 }

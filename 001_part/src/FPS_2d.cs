@@ -30,8 +30,8 @@ public class FPS_2d : MonoBehaviour
         while (true)
         {
             // Averages instantaneous rates, scaled by timeScale, over the frames since the last
-            // sample; on the very first pass frames is 0, so the float division gives NaN.
-            float fps = this.accum / this.frames;
+            // sample; the very first pass has counted no frames yet and shows 0.
+            float fps = this.frames > 0 ? this.accum / this.frames : 0f;
             this.sFPS = string.Empty;
             // Decimal places are clamped to 0..10; for example nbDecimal 1 formats with "f1",
             // giving text like "59.8".

@@ -115,26 +115,40 @@ public class FXMusic : MonoBehaviour {
     {
         bool isSameLoaded = false;
         // Names are compared by membership, not order, because the stored copy may have been
-        // shuffled. The count uses ">=" because duplicate names add extra matches: stored {a, a}
-        // against requested {a, a} gives 4 matches for a length of 2.
+        // shuffled. A name counts as included when the stored copy holds it as often as the
+        // request does, so duplicate names must match in number too.
         if (isLoaded && isPlaylistMode && playlistShuffled == shuffle && preloadAllCipsInPlaylist == preloadAll && playlistClipsNames.Length == musicAssetNames.Length)
         {
             int inclusionsCount = 0;
             for (int i = 0; i < musicAssetNames.Length; i++)
             {
+                int difference = 0;
                 for (int j = 0; j < playlistClipsNames.Length; j++)
                 {
                     if (playlistClipsNames[j] == musicAssetNames[i])
                     {
-                        inclusionsCount++;
+                        difference++;
                     }
+                    if (musicAssetNames[j] == musicAssetNames[i])
+                    {
+                        difference--;
+                    }
+                }
+                if (difference == 0)
+                {
+                    inclusionsCount++;
                 }
             }
 
-            if (inclusionsCount >= musicAssetNames.Length)
+            if (inclusionsCount == musicAssetNames.Length)
             {
                 isSameLoaded = true;
             }
+        }
+        // A one-item list is loaded as single music, so it is up when that music is.
+        else if (isLoaded && !isPlaylistMode && musicAssetNames != null && musicAssetNames.Length == 1 && currentMusicAssetName == musicAssetNames[0])
+        {
+            isSameLoaded = true;
         }
         if (!isSameLoaded)
         {
@@ -535,11 +549,13 @@ public class FXMusic : MonoBehaviour {
             }
             else
             {
-                // At the end of a play-once run the index goes back to 0, so the next play starts
-                // at the first item.
+                // At the end of a play-once run the index goes back to 0, and the as-needed container
+                // gets the first clip again, so the next play starts at the first item.
                 if (!preloadAllCipsInPlaylist)
                 {
                     container.SetActive(false);
+                    container.name = playlistClipsNames[0];
+                    currentAudioSource.clip = Resources.Load(playlistClipsNames[0], typeof(AudioClip)) as AudioClip;
                 }
                 currentPlaylistItem = 0;
                 // do a callback after all playlist actions are done

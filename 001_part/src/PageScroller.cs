@@ -489,6 +489,7 @@ public class PageScroller : ControlBase
 		{
 			if (isDisabled)
 			{
+				UIManager.inst.ignoreTouches = false;
 				yield break;
 			}
 

@@ -74,6 +74,8 @@ public class SandTimerController : MonoBehaviour
             Go.removeTween(tween2_1);
         if(tween2_2 != null)
             Go.removeTween(tween2_2);
+        if(tween3 != null)
+            Go.removeTween(tween3);
         if(tween3_1 != null)
             Go.removeTween(tween3_1);
         if(tween3_2 != null)
@@ -623,7 +625,7 @@ public class SandTimerController : MonoBehaviour
             tween3_2.autoRemoveOnComplete = true;
             Go.addTween(tween3_2);
 
-            GoTween tweenLine = new GoTween(line.GetComponent<tk2dSprite>(),
+            tweenLine = new GoTween(line.GetComponent<tk2dSprite>(),
                                      0.5f,
                                      new GoTweenConfig().colorProp("color", col),
                                      null);

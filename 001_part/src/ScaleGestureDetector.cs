@@ -179,6 +179,14 @@ public class ScaleGestureDetector : MonoBehaviour
 
     void OnDisable()
     {
+        // A pinch cut off here ends as if its fingers were lifted, since their ends will be missed.
+        if (isScaling)
+        {
+            if (EventOnScaleFinished != null)
+                EventOnScaleFinished();
+            touches[0].alive = false;
+            touches[1].alive = false;
+        }
         isScaling = false;
         UIManager.inst.ignoreTouches = false;
     }

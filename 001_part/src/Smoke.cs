@@ -29,7 +29,7 @@ public class Smoke : MonoBehaviour
 		Vector3 position = objTransform.localPosition;
 		// Moves 5 units per second whatever the frame rate.
 		position.x -= Time.deltaTime * speed;
-		objTransform.position = position;
+		objTransform.localPosition = position;
 		
 		// Each time another image width has scrolled past, the image now behind jumps ahead. At
 		// scale 1, x below -299.85 sends one image to 2 * 299.85 = 599.7.

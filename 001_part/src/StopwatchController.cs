@@ -581,6 +581,7 @@ public class StopwatchController : MonoBehaviour
 				line.GetComponent<tk2dSprite>().color = coldColor;
 				lineResults1.GetComponent<tk2dSprite>().color = coldColor;
 				lineResults2.GetComponent<tk2dSprite>().color = coldColor;
+				image_digits.color = coldColor;
 				timerDisplay.ColorDisplay(new Color(0.70588237f, 0.98039216f, 1, 1));
 			}
 			else

@@ -56,8 +56,8 @@ public class Str
 		{
 			if ( ParseLangStr( ss, out key, out val ) )
 			{
-				// Add throws if a file repeats a key.
-				instance.dictionary.Add( key, val );
+				// A repeated key keeps the last value.
+				instance.dictionary[ key ] = val;
 			}
 		}
 		
@@ -120,10 +120,11 @@ public class Str
 			return string.Empty;
 		}
 		
-		// A missing key is only logged; the indexer below then throws KeyNotFoundException.
+		// A missing key is logged and gives an empty string.
 		if ( !instance.dictionary.ContainsKey( sid ) )
 		{
 			Debug.LogError( "Doesn't contain key: '" + sid + "'" );
+			return string.Empty;
 		}
 		
 		return instance.dictionary[ sid ];

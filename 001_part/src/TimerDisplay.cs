@@ -40,9 +40,10 @@ public class TimerDisplay : MonoBehaviour
 	public void EnableMinus(bool enable)
 	{
 		minus.gameObject.SetActive(enable);
-		// This snaps x back to 0 whatever enable is, and it leaves p_minus unchanged. A later sign
-		// flip in SetDisplay therefore shifts from 0.
+		// This snaps x back to 0 whatever enable is, the place of a time without a minus, so
+		// p_minus is cleared to match and the next sign flip in SetDisplay shifts from there.
 		transform.localPosition=new Vector3(0, transform.localPosition.y, transform.localPosition.z);
+		p_minus=false;
 	}
 	
 	public void ColorDisplay(Color c)

@@ -95,14 +95,15 @@ public class UIGradientSprite : tk2dBaseSprite
 
     protected void OnDestroy()
     {
+        // Edit mode refuses a deferred destroy, so the meshes go at once there.
         if (mesh)
         {
-            UnityEngine.Object.Destroy(mesh);
+            if (Application.isPlaying) UnityEngine.Object.Destroy(mesh); else UnityEngine.Object.DestroyImmediate(mesh);
         }
 
         if (meshColliderMesh)
         {
-            UnityEngine.Object.Destroy(meshColliderMesh);
+            if (Application.isPlaying) UnityEngine.Object.Destroy(meshColliderMesh); else UnityEngine.Object.DestroyImmediate(meshColliderMesh);
         }
     }
 
@@ -148,15 +149,15 @@ public class UIGradientSprite : tk2dBaseSprite
     }
 
     // Sprite manipulation functions
-    public static tk2dSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, int spriteId)
+    public static UIGradientSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, int spriteId)
     {
-        return AddComponent<tk2dSprite>(go, spriteCollection, spriteId);
+        return AddComponent<UIGradientSprite>(go, spriteCollection, spriteId);
     }
 
     // Another AddComponent interface, takes a sprite name instead
-    public static tk2dSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, string spriteName)
+    public static UIGradientSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, string spriteName)
     {
-        return AddComponent<tk2dSprite>(go, spriteCollection, spriteName);
+        return AddComponent<UIGradientSprite>(go, spriteCollection, spriteName);
     }
 
     protected override void UpdateGeometry()
@@ -191,16 +192,16 @@ public class UIGradientSprite : tk2dBaseSprite
     protected void UpdateVerticesImpl()
     {
         tk2dSpriteDefinition def = collectionInst.spriteDefinitions[spriteId];
-        if (mesh == null)
+        if (mesh == null || meshVertices == null)
         {
             Build();
         }
 
-        if (def.normals.Length != meshNormals.Length)
+        if (def.normals == null || def.normals.Length != meshNormals.Length)
         {
             meshNormals = (def.normals != null && def.normals.Length > 0) ? new Vector3[def.normals.Length] : new Vector3[0];
         }
-        if (def.tangents.Length != meshTangents.Length)
+        if (def.tangents == null || def.tangents.Length != meshTangents.Length)
         {
             meshTangents = (def.tangents != null && def.tangents.Length > 0) ? new Vector4[def.tangents.Length] : new Vector4[0];
         }

@@ -278,8 +278,9 @@ public class UISlicedSprite : tk2dBaseSprite {
 					
 	protected void OnDestroy()
 	{
+		// Edit mode refuses a deferred destroy, so the mesh goes at once there.
 		if (mesh) {
-			Destroy(mesh);
+			if (Application.isPlaying) Destroy(mesh); else DestroyImmediate(mesh);
 		}
 	}
 	
@@ -359,15 +360,15 @@ public class UISlicedSprite : tk2dBaseSprite {
 			// vertices.
 			if(!_borderOnly && _centerTile) amountOfVertex += (ch*cv)*4;
 			
-			// Rebuild mesh when necessary
-			if (meshUvs == null || meshUvs.Length < amountOfVertex) {
+			// Quad count: 8 border quads, 2 more per extra column or row, 1 centre quad unless
+			// border only, and ch*cv-1 more when the centre is tiled, since the single centre
+			// quad is already counted.
+			int quads = (8 + (ch+cv-2)*2 + (_borderOnly?0:1) + (_centerTile?(ch*cv-1):0));
+			// Rebuild mesh when a count changes, so no stale vertices or short index table remain
+			if (meshUvs == null || meshUvs.Length != amountOfVertex || meshIndices.Length != quads*6) {
 				meshUvs = new Vector2[amountOfVertex];
 				meshVertices = new Vector3[amountOfVertex];
 				meshColors = new Color32[amountOfVertex];
-				// Quad count: 8 border quads, 2 more per extra column or row, 1 centre quad unless
-				// border only, and ch*cv-1 more when the centre is tiled, since the single centre
-				// quad is already counted.
-				int quads = (8 + (ch+cv-2)*2 + (_borderOnly?0:1) + (_centerTile?(ch*cv-1):0));
 				meshIndices = new int[quads*6];
 			}
 			

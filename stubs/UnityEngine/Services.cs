@@ -127,6 +127,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static bool isPlaying { get { return true; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static void Quit() { Engine.quitRequested = true; }

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 // The time editor's and alarm editor's jobs, reached from a new timer in the empty fifth cell.
@@ -19,6 +21,12 @@ public class EditorJobTests
 		Assert.Contains("[keyboard] open \"Countdown\"", app.Do("tap btnTimerName", "type Tea", "tap btnTimerName", "type"));
 		Assert.Contains("\nTea\n", app.Screen().Replace("\r", ""));
 		Assert.Contains("string\ttimerName14\tTea", File.ReadAllText(app.PrefsFile));
+		// Cancel after typing on the keyboard keeps the name.
+		app.Do("tap btnTimerName");
+		ControlTextInput field = Object.FindObjectsOfType<ControlTextInput>()[0];
+		((TouchScreenKeyboard)typeof(ControlTextInput).GetField("keyboard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(field)).text = "Coffee";
+		app.Do("tap btnCancel");
+		Assert.Contains("\nTea\n", app.Screen().Replace("\r", ""));
 		app.Do("tap btnMode");
 		Assert.Contains("scroller3: 00\nscroller2: 00\nscroller1: 30\n", app.Screen().Replace("\r", ""));
 		Assert.DoesNotContain("[btn5]", app.Screen());

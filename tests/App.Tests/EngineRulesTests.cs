@@ -77,6 +77,14 @@ public class EngineRulesTests
 		Assert.Equal(0f, t.StopwatchLapTime(2));
 		Assert.Equal(TimeSpan.FromSeconds(80), t.display);
 		Assert.Equal(TimeSpan.FromSeconds(5), t.displayPast);
+
+		// Reset to a new target, as a new stopwatch in the slot does, starts the lap from zero too.
+		t.Stop();
+		t.Reset(0);
+		t.Play();
+		engine.currentTimeMark += 2000;
+		t.UpdateTimer();
+		Assert.Equal(TimeSpan.FromSeconds(2), t.displayPast);
 	}
 
 	[Fact]
@@ -156,5 +164,19 @@ public class EngineRulesTests
 		Assert.True(played);
 		string log = Stage.Output.ToString();
 		Assert.True(log.IndexOf("[audio] play sfx_tick") < log.IndexOf("[audio] play sfx_DialogOpen"));
+
+		// A playlist loaded clip by clip starts again at its first clip.
+		FX.Music.MakeSurePlaylistIsUp(new[] { "sfx_tick", "sfx_DialogOpen" }, false, false);
+		FX.Music.PlayOnce();
+		Stage.Run(0.6f);
+		Stage.Output.GetStringBuilder().Clear();
+		FX.Music.PlayOnce();
+		Assert.StartsWith("[audio] play sfx_tick", Stage.Output.ToString());
+
+		// A one-item list is up while its music plays, and asking again does not stop it.
+		FX.Music.MakeSurePlaylistIsUp(new[] { "sfx_tick" }, false, false);
+		FX.Music.PlayLooped();
+		Assert.True(FX.Music.MakeSurePlaylistIsUp(new[] { "sfx_tick" }, false, false));
+		Assert.True(FX.Music.IsPlaying());
 	}
 }

@@ -147,6 +147,24 @@ public class PartExampleTests
 		Assert.Equal((1f, 2f), (scales[0], (float)System.Math.Round(scales[1], 4)));
 		Assert.Equal(1, finished);
 		Assert.False(UIManager.inst.ignoreTouches);
+
+		// Disabled mid-pinch, it finishes the pinch, and after it is enabled again new fingers pinch.
+		Touch(0, -10, 0, TouchPhase.Began);
+		Touch(1, 10, 0, TouchPhase.Began);
+		Touch(0, -15, 0, TouchPhase.Moved);
+		Touch(1, 15, 0, TouchPhase.Moved);
+		pinch.enabled = false;
+		Assert.Equal(2, finished);
+		Touch(0, -15, 0, TouchPhase.Ended);
+		Touch(1, 15, 0, TouchPhase.Ended);
+		pinch.enabled = true;
+		Touch(2, -10, 0, TouchPhase.Began);
+		Touch(3, 10, 0, TouchPhase.Began);
+		Touch(2, -15, 0, TouchPhase.Moved);
+		Touch(3, 15, 0, TouchPhase.Moved);
+		Touch(2, -30, 0, TouchPhase.Moved);
+		Touch(3, 30, 0, TouchPhase.Moved);
+		Assert.Equal(2f, (float)System.Math.Round(scales[scales.Count - 1] * scales[scales.Count - 2], 4));
 		Assert.Equal((TouchPhase.Began, 1), (first.phase, first.fingerId));
 		Assert.StartsWith("Began,1,", first.ToString());
 
@@ -215,6 +233,14 @@ public class PartExampleTests
 		Assert.Equal(54, m.triangles.Length);
 		Assert.Equal(new Vector3(2, 1, 0), m.bounds.size);
 		Assert.Equal(new Vector2(2, 1), UIManager.SpriteSize(sliced));
+		GameObject borderGo = new GameObject("border");
+		borderGo.SetActive(false);
+		UISlicedSprite border = borderGo.AddComponent<UISlicedSprite>();
+		border.BorderOnly = true;
+		borderGo.SetActive(true);
+		Assert.Equal(48, border.GetComponent<MeshFilter>().sharedMesh.triangles.Length);
+		border.BorderOnly = false;
+		Assert.Equal(54, border.GetComponent<MeshFilter>().sharedMesh.triangles.Length);
 
 		UIGradientSprite gradient = new GameObject("gradient").AddComponent<UIGradientSprite>();
 		gradient.colorTopLeft = gradient.colorTopRight = Color.red;
@@ -237,6 +263,8 @@ public class PartExampleTests
 		Assert.True(Str.ParseLangStr(" title = Multi\\nTimer = 2 ", out key, out val));
 		Assert.Equal(("title", "Multi\nTimer = 2"), (key, val));
 		Assert.False(Str.ParseLangStr("## title = x", out key, out val));
+		Str.SetLanguage(TLang.en);
+		Assert.Equal(string.Empty, Str.S("title"));
 		Assert.Equal(new[] { "01h 02m", "02m 05s", "07s" }, new[] { 3725f, 125f, 7f }.Select(Str.SecondToString));
 		Assert.Equal(new[] { "01:02:05", "01:05", "00:07" }, new[] { 3725, 65, 7 }.Select(Str.SecondToStringWithColons));
 

@@ -164,5 +164,12 @@ public class TweenAndControlTests
 		Stage.Run(0.3f);
 		Assert.Equal(200f, scroller.scrollOffset);
 		Assert.Equal(200f, scroller.content.localPosition.y);
+
+		// Disabled during a drag, it gives the other controls their touches back.
+		Touch(Vector3.zero, TouchPhase.Began);
+		Touch(new Vector3(0f, -20f, 0f), TouchPhase.Moved);
+		scroller.isDisabled = true;
+		Engine.Frame();
+		Assert.False(UIManager.inst.ignoreTouches);
 	}
 }
