@@ -38,7 +38,7 @@ public class BaseTimer
 	//----------
 	public TimeSpan display  = new TimeSpan();
 	public TimeSpan displayPast  = new TimeSpan();
-	public float completition = 0;
+	public float completion = 0;
 	public float completedBefore = 0;
 
     // Private methods
@@ -213,7 +213,7 @@ public class BaseTimer
         prevPassedTargetTime = 0;
         startTime = 0;
         startTime1 = 0;
-        completition = 0;
+        completion = 0;
 
         UpdateTimer(true);
 		// Cleared after UpdateTimer, because the Reseted branch does not touch displayPast for
@@ -233,7 +233,7 @@ public class BaseTimer
         prevPassedTime = 0;
         prevPassedTargetTime = 0;
         startTime = 0;
-        completition = 0;
+        completion = 0;
         startTime1 = 0;
         targetTime = aTargetTime;
 
@@ -317,9 +317,9 @@ public class BaseTimer
 
                 // A zero target counts as complete, so there is no division by zero.
                 if (targetTime != 0)
-                    completition = passedTime / targetTime;
+                    completion = passedTime / targetTime;
                 else
-                    completition = 1.0f;
+                    completion = 1.0f;
 
                 // completedBefore is the overrun when completion is noticed, e.g. target 60 and
                 // passed 61.2 gives 1.2.
@@ -366,7 +366,7 @@ public class BaseTimer
 		{
 			if (timerType != TimerType.Stopwatch)
 			{
-				completition = 1.0f;
+				completion = 1.0f;
 				float diff;
 
 				if (isCountdown)
@@ -388,7 +388,7 @@ public class BaseTimer
 
         if (state == TimerState.Reseted)
         {
-            completition = 0;
+            completion = 0;
 
             if (timerType != TimerType.Stopwatch)
             {

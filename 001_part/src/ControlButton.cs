@@ -177,7 +177,7 @@ public class ControlButton : ControlBase
 						SetSprite(buttonPressedSpriteId != -1 ? buttonPressedSpriteId : buttonUpSpriteId);
 						if(ButtonPressedEvent != null)
 								ButtonPressedEvent(this);
-						onButtonDidPressed();
+						onButtonDidPress();
 						FX.Sound.Play(SFX.ButtonPress);
 				}
 		}
@@ -212,7 +212,7 @@ public class ControlButton : ControlBase
 		/// After ButtonPressedEvent: the pressed sprite, if any, stays for kPressedSpriteTime, then
 		/// the up sprite shows.
 		/// </summary>
-		protected virtual void onButtonDidPressed()
+		protected virtual void onButtonDidPress()
 		{
 				if(buttonPressedSpriteId != -1 && gameObject.activeInHierarchy && enabled)
 						StartCoroutine(coShowUpSprite());

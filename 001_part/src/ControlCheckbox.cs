@@ -61,9 +61,9 @@ public class ControlCheckbox : ControlButton
 				_isChecked = !_isChecked;
 		}
 		
-		protected override void onButtonDidPressed()
+		protected override void onButtonDidPress()
 		{
 				UpdateIsChecked();
-				base.onButtonDidPressed();
+				base.onButtonDidPress();
 		}
 }

@@ -444,7 +444,7 @@ public class CountdownController : MonoBehaviour
 		timer.UpdateTimer (true);
 		timerDisplay.UpdateDisplay (timer);
 		timerMask.countdown = timer.isCountdown;
-		timerMask.UpdateMesh (timer.completition);
+		timerMask.UpdateMesh (timer.completion);
 
 		// A done timer first gets the cold colours; the red ones are then set just below.
 		if (timer.state == TimerState.Playing || timer.state == TimerState.Done)
@@ -488,7 +488,7 @@ public class CountdownController : MonoBehaviour
 	void Update()
 	{
 		timerDisplay.UpdateDisplay (timer);
-		timerMask.UpdateMesh (timer.completition);
+		timerMask.UpdateMesh (timer.completion);
 
 		// Finish runs once, the first frame the timer is found done.
 		if (timer.state == TimerState.Done && !finished) 

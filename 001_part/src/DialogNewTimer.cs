@@ -59,12 +59,12 @@ public class DialogNewTimer : DialogBase {
 		};
 		// Down swaps in the "A" variant sprite and turns icon and label white; Up restores the
 		// normal sprite and the tinted colours, and every button follows this pattern.
-		buttonHourGlass.ButtonDownEvent += delegate(ControlButton sourec) {
+		buttonHourGlass.ButtonDownEvent += delegate(ControlButton source) {
 			ic_Hourgalss.SetSprite("btn_sandtimerA");
 			ic_Hourgalss.color = Color.white;
 			txtHourgalss.color = Color.white;
 		};
-		buttonHourGlass.ButtonUpEvent += delegate(ControlButton sourec) {
+		buttonHourGlass.ButtonUpEvent += delegate(ControlButton source) {
 			ic_Hourgalss.SetSprite("btn_sandtimer");
 			ic_Hourgalss.color = new Color32(183,255,255,255);
 			txtHourgalss.color = new Color32(164,254,255,255);
@@ -84,12 +84,12 @@ public class DialogNewTimer : DialogBase {
 			timerEngine.currentTimerIndex = timerId;
 			timerEngine.ActivateView(TimerView.TimeEditor);
 		};
-		buttonKitchenTimer.ButtonDownEvent += delegate(ControlButton sourec) {
+		buttonKitchenTimer.ButtonDownEvent += delegate(ControlButton source) {
 			ic_KitchenTimer.SetSprite("btn_kitchentimerA");
 			ic_KitchenTimer.color = Color.white;
 			txtKitchenTimer.color = Color.white;
 		};
-		buttonKitchenTimer.ButtonUpEvent += delegate(ControlButton sourec) {
+		buttonKitchenTimer.ButtonUpEvent += delegate(ControlButton source) {
 			ic_KitchenTimer.SetSprite("btn_kitchentimer");
 			ic_KitchenTimer.color = new Color32(183,255,255,255);
 			txtKitchenTimer.color = new Color32(164,254,255,255);
@@ -108,12 +108,12 @@ public class DialogNewTimer : DialogBase {
 			timerEngine.currentTimerIndex = timerId;
 			timerEngine.ActivateView(TimerView.TimeEditor);
 		};
-		buttonCountdown.ButtonDownEvent += delegate(ControlButton sourec) {
+		buttonCountdown.ButtonDownEvent += delegate(ControlButton source) {
 			ic_Countdown.SetSprite("btn_countdownA");
 			ic_Countdown.color = Color.white;
 			txtCountdown.color = Color.white;
 		};
-		buttonCountdown.ButtonUpEvent += delegate(ControlButton sourec) {
+		buttonCountdown.ButtonUpEvent += delegate(ControlButton source) {
 			ic_Countdown.SetSprite("btn_countdown");
 			ic_Countdown.color = new Color32(183,255,255,255);
 			txtCountdown.color = new Color32(164,254,255,255);
@@ -134,12 +134,12 @@ public class DialogNewTimer : DialogBase {
 			timerEngine.currentTimerIndex = timerId;
 			timerEngine.ActivateView(TimerView.Stopwatch);
 		};
-		buttonStopwatch.ButtonDownEvent+= delegate(ControlButton sourec) {
+		buttonStopwatch.ButtonDownEvent+= delegate(ControlButton source) {
 			ic_Stopwatch.SetSprite("btn_stopwatchA");
 			ic_Stopwatch.color = Color.white;
 			txtStopwatch.color = Color.white;
 		};
-		buttonStopwatch.ButtonUpEvent+= delegate(ControlButton sourec) {
+		buttonStopwatch.ButtonUpEvent+= delegate(ControlButton source) {
 			ic_Stopwatch.SetSprite("btn_stopwatch");
 			ic_Stopwatch.color = new Color32(183,255,255,255);
 			txtStopwatch.color = new Color32(164,254,255,255);
@@ -148,12 +148,12 @@ public class DialogNewTimer : DialogBase {
 		buttonCancel.ButtonPressedEvent += delegate(ControlButton source) {
 			CloseDialog();
 		};
-		buttonCancel.ButtonDownEvent += delegate(ControlButton sourec) {
+		buttonCancel.ButtonDownEvent += delegate(ControlButton source) {
 			ic_Cancel.SetSprite("btn_cancelA");
 			ic_Cancel.color = Color.white;
 			txtCancel.color = Color.white;
 		};
-		buttonCancel.ButtonUpEvent += delegate(ControlButton sourec) {
+		buttonCancel.ButtonUpEvent += delegate(ControlButton source) {
 			ic_Cancel.SetSprite("btn_cancel");
 			ic_Cancel.color = new Color32(183,255,255,255);
 			txtCancel.color = new Color32(164,254,255,255);

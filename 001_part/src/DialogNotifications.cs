@@ -124,11 +124,11 @@ public class DialogNotifications : DialogBase {
 				}
 		};
 
-		buttonCell0.ButtonDownEvent+= delegate(ControlButton sourec) {
+		buttonCell0.ButtonDownEvent+= delegate(ControlButton source) {
 			img_dismiss.SetSprite("btn_dismissA");
 			txt_dismiss.color = Color.white;
 		};
-		buttonCell0.ButtonUpEvent+= delegate(ControlButton sourec) {
+		buttonCell0.ButtonUpEvent+= delegate(ControlButton source) {
 			img_dismiss.SetSprite("btn_dismiss");
 			txt_dismiss.color = new Color32(225,249,255,255);
 		};
@@ -150,13 +150,13 @@ public class DialogNotifications : DialogBase {
 				}
 			}
 		};
-		buttonCell1.ButtonDownEvent+= delegate(ControlButton sourec) {
+		buttonCell1.ButtonDownEvent+= delegate(ControlButton source) {
 			icon1.SetSprite(ButtonImgNameByTimerId(cell1Timer,true));
 			img_go1.SetSprite("btn_goA");
 			name1.color = Color.white;
 			countdown1.color= Color.white;
 		};
-		buttonCell1.ButtonUpEvent+= delegate(ControlButton sourec) {
+		buttonCell1.ButtonUpEvent+= delegate(ControlButton source) {
 			icon1.SetSprite(ButtonImgNameByTimerId(cell1Timer,false));
 			img_go1.SetSprite("btn_go");
 			name1.color = new Color32(225,249,255,255);
@@ -178,13 +178,13 @@ public class DialogNotifications : DialogBase {
 				}
 			}
 		};
-		buttonCell2.ButtonDownEvent+= delegate(ControlButton sourec) {
+		buttonCell2.ButtonDownEvent+= delegate(ControlButton source) {
 			icon2.SetSprite(ButtonImgNameByTimerId(cell2Timer,true));
 			img_go2.SetSprite("btn_goA");
 			name2.color = Color.white;
 			countdown2.color= Color.white;
 		};
-		buttonCell2.ButtonUpEvent+= delegate(ControlButton sourec) {
+		buttonCell2.ButtonUpEvent+= delegate(ControlButton source) {
 			icon2.SetSprite(ButtonImgNameByTimerId(cell2Timer,false));
 			img_go2.SetSprite("btn_go");
 			name2.color = new Color32(225,249,255,255);
@@ -206,13 +206,13 @@ public class DialogNotifications : DialogBase {
 				}
 			}
 		};
-		buttonCell3.ButtonDownEvent+= delegate(ControlButton sourec) {
+		buttonCell3.ButtonDownEvent+= delegate(ControlButton source) {
 			icon3.SetSprite(ButtonImgNameByTimerId(cell3Timer,true));
 			img_go3.SetSprite("btn_goA");
 			name3.color = Color.white;
 			countdown3.color= Color.white;
 		};
-		buttonCell3.ButtonUpEvent+= delegate(ControlButton sourec) {
+		buttonCell3.ButtonUpEvent+= delegate(ControlButton source) {
 			icon3.SetSprite(ButtonImgNameByTimerId(cell3Timer,false));
 			img_go3.SetSprite("btn_go");
 			name3.color = new Color32(225,249,255,255);
@@ -233,14 +233,14 @@ public class DialogNotifications : DialogBase {
 				}
 			}
 		};
-		buttonCell4.ButtonDownEvent+= delegate(ControlButton sourec) {
+		buttonCell4.ButtonDownEvent+= delegate(ControlButton source) {
 			icon4.SetSprite(ButtonImgNameByTimerId(cell4Timer,true));
 			img_go4.SetSprite("btn_goA");
 			name4.color = Color.white;
 			countdown4.color= Color.white;
 		};
 		
-		buttonCell4.ButtonUpEvent+= delegate(ControlButton sourec) {
+		buttonCell4.ButtonUpEvent+= delegate(ControlButton source) {
 			icon4.SetSprite(ButtonImgNameByTimerId(cell4Timer,false));
 			img_go4.SetSprite("btn_go");
 			name4.color = new Color32(225,249,255,255);

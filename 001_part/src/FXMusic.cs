@@ -16,7 +16,7 @@ public class FXMusic : MonoBehaviour {
     private String          currentMusicAssetName;       // for the case if single music settings was not installed at first (when Music is disabled)
     private bool            isPlaylistMode;              // playlist or single music?
     private bool            playlistShuffled;
-    private bool            preloadAllCipsInPlaylist;
+    private bool            preloadAllClipsInPlaylist;
     private bool            isPlaylistLooped;
     private GameObject[]    playlistClipsContainers;     // container to hold all music clips in playlist (used if clips are preloaded altogether in playlist mode) 
     private String[]        playlistClipsNames;          // for the playlist mode (when Music is disabled)
@@ -117,7 +117,7 @@ public class FXMusic : MonoBehaviour {
         // Names are compared by membership, not order, because the stored copy may have been
         // shuffled. A name counts as included when the stored copy holds it as often as the
         // request does, so duplicate names must match in number too.
-        if (isLoaded && isPlaylistMode && playlistShuffled == shuffle && preloadAllCipsInPlaylist == preloadAll && playlistClipsNames.Length == musicAssetNames.Length)
+        if (isLoaded && isPlaylistMode && playlistShuffled == shuffle && preloadAllClipsInPlaylist == preloadAll && playlistClipsNames.Length == musicAssetNames.Length)
         {
             int inclusionsCount = 0;
             for (int i = 0; i < musicAssetNames.Length; i++)
@@ -249,11 +249,11 @@ public class FXMusic : MonoBehaviour {
             ShufflePlaylist();
         }
         currentPlaylistItem = 0;
-        preloadAllCipsInPlaylist = preloadAll;
+        preloadAllClipsInPlaylist = preloadAll;
 
         // choose a mode: preload all clips or load clips as-needed
         if (isMusicEnabled) {
-            if (preloadAllCipsInPlaylist) {
+            if (preloadAllClipsInPlaylist) {
 
                 // Preload mode keeps one inactive container per item and activates only the
                 // current one while it plays.
@@ -310,7 +310,7 @@ public class FXMusic : MonoBehaviour {
 
             // Containers are swapped in step with their names, so index i in
             // playlistClipsContainers always holds the clip named at index i after a reshuffle.
-            if (isPlaylistMode && preloadAllCipsInPlaylist && playlistClipsContainers != null)
+            if (isPlaylistMode && preloadAllClipsInPlaylist && playlistClipsContainers != null)
             {
                 GameObject tmpGo = playlistClipsContainers[i];
                 playlistClipsContainers[i] = playlistClipsContainers[secondBlockItem];
@@ -340,7 +340,7 @@ public class FXMusic : MonoBehaviour {
                 }
                 else
                 {
-                    if (preloadAllCipsInPlaylist)
+                    if (preloadAllClipsInPlaylist)
                     {
                         if (playlistClipsContainers != null)
                         {
@@ -403,7 +403,7 @@ public class FXMusic : MonoBehaviour {
             else
             {
                 isPlaylistLooped = true;
-                if (preloadAllCipsInPlaylist)
+                if (preloadAllClipsInPlaylist)
                 {
                     playlistClipsContainers[currentPlaylistItem].SetActive(true);
                     AudioSource audioSource = playlistClipsContainers[currentPlaylistItem].GetComponent<AudioSource>();
@@ -467,7 +467,7 @@ public class FXMusic : MonoBehaviour {
                 // With looping off, each finished item chains PlayOnceWithCallback and passes the
                 // callback along, so it fires only after the last item.
                 isPlaylistLooped = false;
-                if (preloadAllCipsInPlaylist)
+                if (preloadAllClipsInPlaylist)
                 {
                     playlistClipsContainers[currentPlaylistItem].SetActive(true);
                     AudioSource audioSource = playlistClipsContainers[currentPlaylistItem].GetComponent<AudioSource>();
@@ -508,7 +508,7 @@ public class FXMusic : MonoBehaviour {
         yield return new WaitForSeconds(time);
 
         // In preload mode each item's container is deactivated once it finishes.
-        if (preloadAllCipsInPlaylist)
+        if (preloadAllClipsInPlaylist)
         {
             playlistClipsContainers[currentPlaylistItem].SetActive(false);
         }
@@ -528,7 +528,7 @@ public class FXMusic : MonoBehaviour {
                 }
                 // In as-needed mode one container and AudioSource are reused: it is renamed and
                 // given the next clip instead of being recreated.
-                if (!preloadAllCipsInPlaylist)
+                if (!preloadAllClipsInPlaylist)
                 {
                     container.name = playlistClipsNames[currentPlaylistItem];
                     AudioClip clip = Resources.Load(playlistClipsNames[currentPlaylistItem], typeof(AudioClip)) as AudioClip;
@@ -551,7 +551,7 @@ public class FXMusic : MonoBehaviour {
             {
                 // At the end of a play-once run the index goes back to 0, and the as-needed container
                 // gets the first clip again, so the next play starts at the first item.
-                if (!preloadAllCipsInPlaylist)
+                if (!preloadAllClipsInPlaylist)
                 {
                     container.SetActive(false);
                     container.name = playlistClipsNames[0];
@@ -567,7 +567,7 @@ public class FXMusic : MonoBehaviour {
         }
         else    // else, continue playing actions in playlist
         {
-            if (!preloadAllCipsInPlaylist)
+            if (!preloadAllClipsInPlaylist)
             {
                 container.name = playlistClipsNames[currentPlaylistItem];
                 AudioClip clip = Resources.Load(playlistClipsNames[currentPlaylistItem], typeof(AudioClip)) as AudioClip;
@@ -597,7 +597,7 @@ public class FXMusic : MonoBehaviour {
         {
             isPaused = false;
             StopAllCoroutines();
-            if (isPlaylistMode && preloadAllCipsInPlaylist)
+            if (isPlaylistMode && preloadAllClipsInPlaylist)
             {
                 AudioSource audioSource = playlistClipsContainers[currentPlaylistItem].GetComponent<AudioSource>();
                 audioSource.Stop();
@@ -621,7 +621,7 @@ public class FXMusic : MonoBehaviour {
             isPaused = true;
             // Cancelling the completion wait keeps the playlist from advancing while paused.
             StopAllCoroutines();
-            if (isPlaylistMode && preloadAllCipsInPlaylist)
+            if (isPlaylistMode && preloadAllClipsInPlaylist)
             {
                 AudioSource audioSource = playlistClipsContainers[currentPlaylistItem].GetComponent<AudioSource>();
                 audioSource.Pause();
@@ -644,7 +644,7 @@ public class FXMusic : MonoBehaviour {
         {
             return false;
         }
-        if (isPlaylistMode && preloadAllCipsInPlaylist)
+        if (isPlaylistMode && preloadAllClipsInPlaylist)
         {
             AudioSource audioSource = playlistClipsContainers[currentPlaylistItem].GetComponent<AudioSource>();
             return audioSource.isPlaying;
@@ -678,7 +678,7 @@ public class FXMusic : MonoBehaviour {
     {
         if (IsPlaying())
         {
-            if (isPlaylistMode && preloadAllCipsInPlaylist)
+            if (isPlaylistMode && preloadAllClipsInPlaylist)
             {
                 AudioSource audioSource = playlistClipsContainers[currentPlaylistItem].GetComponent<AudioSource>();
                 audioSource.volume = volume;
@@ -745,7 +745,7 @@ public class FXMusic : MonoBehaviour {
             }
             else                            // playlist mode
             {
-                if (preloadAllCipsInPlaylist)
+                if (preloadAllClipsInPlaylist)
                 {
                     if (playlistClipsContainers == null && playlistClipsNames != null)
                     {

@@ -552,7 +552,7 @@ public class FXParticles : MonoBehaviour
 	/// Returns null when the id is NONE, unknown, unloaded, or at its cap. Only the unknown case is
 	/// logged here. A copy that is played returns to the pool on its own once it finishes.
 	/// </summary>
-	public GameObject Play(PFX pfxId, Vector3 postion)
+	public GameObject Play(PFX pfxId, Vector3 position)
 	{
 		if (pfxId == PFX.NONE)
 		{
@@ -565,7 +565,7 @@ public class FXParticles : MonoBehaviour
 		{
 			if (pfx.id == pfxId)
 			{
-				result = pfx.Play(postion);
+				result = pfx.Play(position);
 				found = true;
 				break;
 			}
@@ -582,19 +582,19 @@ public class FXParticles : MonoBehaviour
 		return result;
 	}
 
-	public void PlayRandom(PFX[] pfxIds, Vector3 postion)
+	public void PlayRandom(PFX[] pfxIds, Vector3 position)
 	{
 		// Throws if the array is empty, since Range(0, 0) returns 0 and the array is indexed with
 		// it.
 		int random = UnityEngine.Random.Range (0, pfxIds.Length);
-		Play (pfxIds[random], postion);
+		Play (pfxIds[random], position);
 	}
 
 	/// <summary>
 	/// Unlike Play, this always shows the effect when the id is registered, even if it is unloaded
 	/// or at its cap, by falling back to a temporary copy.
 	/// </summary>
-	public void PlayGuaranteed(PFX pfxId, Vector3 postion)
+	public void PlayGuaranteed(PFX pfxId, Vector3 position)
 	{
 		if (pfxId == PFX.NONE)
 		{
@@ -608,7 +608,7 @@ public class FXParticles : MonoBehaviour
 		{
 			if (pfx.id == pfxId)
 			{
-				result = pfx.PlayOneShot(postion);
+				result = pfx.PlayOneShot(position);
 				// This has to be decided right after PlayOneShot. Anything not found in the pool
 				// slots counts as temporary and is destroyed when it finishes, not deactivated.
 				isTemp = pfx.IsTempObject(result);
@@ -637,7 +637,7 @@ public class FXParticles : MonoBehaviour
 
 	
 
-	public ParticleSystem PlayOwned(PFX pfxId, Transform parent, Vector3 localPostion)
+	public ParticleSystem PlayOwned(PFX pfxId, Transform parent, Vector3 localPosition)
 	{
 		if (pfxId == PFX.NONE)
 		{
@@ -652,7 +652,7 @@ public class FXParticles : MonoBehaviour
 			if (pfx.id == pfxId)
 			{
 				formerParent = pfx.parent;
-				result = pfx.Play(parent, localPostion);
+				result = pfx.Play(parent, localPosition);
 				found = true;
 				break;
 			}

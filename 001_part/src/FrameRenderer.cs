@@ -51,7 +51,7 @@ public class FrameRenderer : MonoBehaviour
     /// </summary>
     void UpdateFrameMesh()
     {
-        Vector3[] vertice = m_Mesh.vertices;
+        Vector3[] vertices = m_Mesh.vertices;
         // use UI size get outline size;
         float pHalf = frameSize.x / 2;
         float pHalfTrim = frameSize.y / 2;
@@ -74,10 +74,10 @@ public class FrameRenderer : MonoBehaviour
         };
         for (int i = 0; i < 4; i++)
         {
-            vertice[i * 2] = points1[i];
-            vertice[i * 2 + 1] = points2[i];
+            vertices[i * 2] = points1[i];
+            vertices[i * 2 + 1] = points2[i];
         }
-        m_Mesh.vertices = vertice;
+        m_Mesh.vertices = vertices;
         m_Mesh.SetTriangles(m_Indices, 0);
 
 

@@ -12,8 +12,8 @@ public class IndicatorMaskSand : MonoBehaviour
 	/// <summary>
 	/// Both tangents use 80 degrees, so both triangles have the same slope.
 	/// </summary>
-	private float tg_halh_alpha = Mathf.Tan(80f * Mathf.PI / 180f);
-	private float tg_halh_alpha2 = Mathf.Tan(80f * Mathf.PI / 180f);
+	private float tg_half_alpha = Mathf.Tan(80f * Mathf.PI / 180f);
+	private float tg_half_alpha2 = Mathf.Tan(80f * Mathf.PI / 180f);
 
 	/// <summary>
 	/// Updates the mesh.
@@ -33,8 +33,8 @@ public class IndicatorMaskSand : MonoBehaviour
 		float topY = 34.4f;
 		float bottomY = -7.8f;
 		// Base width of each triangle: twice the height times the tangent.
-		float dx1 = 2f * hw1 * tg_halh_alpha;
-		float dx2 = 2f * hw2 * tg_halh_alpha2;
+		float dx1 = 2f * hw1 * tg_half_alpha;
+		float dx2 = 2f * hw2 * tg_half_alpha2;
 
 		round1.transform.localPosition = new Vector3(0, topY - hw1, -3f);
 		round2.transform.localPosition = new Vector3(0, bottomY - hw2, -3f);

@@ -29,16 +29,16 @@ public class LayerSolidColor : MonoBehaviour
     /// </summary>
     void UpdateFrameMesh()
     {
-        Vector3[] vertice = m_Mesh.vertices;
+        Vector3[] vertices = m_Mesh.vertices;
         // use UI size get outline size;
         float  pHalf = frameSize.x / 2;
         float  pHalfTrim = frameSize.y / 2;
-        vertice[0] = new Vector3(-pHalf, -pHalfTrim, 0f);
-        vertice[1] = new Vector3(-pHalf, pHalfTrim, 0f);
-        vertice[2] = new Vector3(pHalf, -pHalfTrim, 0f);
-        vertice[3] = new Vector3(pHalf, pHalfTrim, 0f);
+        vertices[0] = new Vector3(-pHalf, -pHalfTrim, 0f);
+        vertices[1] = new Vector3(-pHalf, pHalfTrim, 0f);
+        vertices[2] = new Vector3(pHalf, -pHalfTrim, 0f);
+        vertices[3] = new Vector3(pHalf, pHalfTrim, 0f);
 
-        m_Mesh.vertices = vertice;
+        m_Mesh.vertices = vertices;
         m_Mesh.SetTriangles(m_Indices, 0);
         m_Mesh.RecalculateBounds();
     }

@@ -695,7 +695,7 @@ public class SandTimerController : MonoBehaviour
         timer.UpdateTimer(true);
 
         timerDisplay.UpdateDisplay(timer);
-        timerMask.UpdateMesh(timer.completition);
+        timerMask.UpdateMesh(timer.completion);
         // Done uses the cold palette as a base. Finish and toRed are then layered on top of it.
         if (timer.state == TimerState.Playing || 
             timer.state == TimerState.Done)
@@ -832,7 +832,7 @@ public class SandTimerController : MonoBehaviour
         // The display and the sand mask are refreshed every frame from the timer, so they follow
         // the timer in any state.
         timerDisplay.UpdateDisplay(timer);
-        timerMask.UpdateMesh(timer.completition);
+        timerMask.UpdateMesh(timer.completion);
         // The finished flag makes Finish run only once per Done phase, not every frame. Activate
         // sets the flag when the screen opens on an already finished timer.
         if (timer.state == TimerState.Done && !finished)

@@ -352,7 +352,7 @@ public class TimeEditorController : MonoBehaviour
         btnTimerName.ButtonPressedEvent += delegate(ControlButton sender) {
             SaveTime();
             DialogTextInput d = DialogTextInput.NewDialog("Timer name", GetTimer().timerName);
-            d.DialogWillCloseEvent += DialogRenameUser_WillClose;
+            d.DialogWillCloseEvent += DialogRenameTimer_WillClose;
             d.OpenDialog();
         };
         // Saves before leaving for the alarm view, for the same reason.
@@ -656,7 +656,7 @@ public class TimeEditorController : MonoBehaviour
         }
     }
 
-    void DialogRenameUser_WillClose(DialogBase aDlg)
+    void DialogRenameTimer_WillClose(DialogBase aDlg)
     {
         DialogTextInput dlg = (DialogTextInput)aDlg;
         // Only result 1 applies the name. An empty name keeps the old one.

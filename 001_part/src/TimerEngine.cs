@@ -324,7 +324,7 @@ public class TimerEngine : MonoBehaviour
 						if(dlgExit.YesPressed) {
 								// Scheduled before quitting so that timers still running raise a
 								// system notification.
-								Instance.ScheduleNotificaions();
+								Instance.ScheduleNotifications();
 								Application.Quit();
 						}
 				};
@@ -464,11 +464,11 @@ public class TimerEngine : MonoBehaviour
 		/// <summary>
 		/// Unix epoch in UTC; currentTimeMark counts milliseconds since it.
 		/// </summary>
-		private static DateTime epoh = new DateTime(1970, 1, 1, 0, 0 , 0, DateTimeKind.Utc);
+		private static DateTime epoch = new DateTime(1970, 1, 1, 0, 0 , 0, DateTimeKind.Utc);
 
 		public void UpdateTimeMark()
 		{
-				currentTimeMark = DateTime.UtcNow.Subtract(epoh).TotalMilliseconds;
+				currentTimeMark = DateTime.UtcNow.Subtract(epoch).TotalMilliseconds;
 		}
 		
 		public string AppName()
@@ -481,7 +481,7 @@ public class TimerEngine : MonoBehaviour
 				return "com.midaria.coolmultitimer";
 		}
 		
-		public void ScheduleNotificaions()
+		public void ScheduleNotifications()
 		{
 				TimerEngine TE = TimerEngine.Instance;
 				for(int i=0;i<TimerEngine.kTimersCount;i++)
@@ -541,7 +541,7 @@ public class TimerEngine : MonoBehaviour
 						FX.Music.Stop();
 						FX.Music.Unload();
 						
-						ScheduleNotificaions();
+						ScheduleNotifications();
 				}
 				else
 				{
