@@ -92,8 +92,8 @@ public class AlarmEditorController : MonoBehaviour
 
 		Color transparent = new Color(1, 1, 1, 0); 
 		Color opaque = new Color(1, 1, 1, 1);
-		Color s1 = new Color( 240 / 255.0f, 252 / 255.0f, 1, 1 );
-		Color s2 = new Color( 198 / 255.0f, 1, 143 / 255.0f, 1);
+		Color normalTextColor = new Color( 240 / 255.0f, 252 / 255.0f, 1, 1 );
+		Color selectedTextColor = new Color( 198 / 255.0f, 1, 143 / 255.0f, 1);
 		
 		// Assumes Start has filled rowsAlarm; a call before that would hit empty slots.
 		for (int i = 0; i < SFXData.KAlarmsCount; i++) {
@@ -101,10 +101,10 @@ public class AlarmEditorController : MonoBehaviour
 			
 			if ( i == id ) {
 				ar.sel.color = opaque;
-				ar.txt.color = s2;
+				ar.txt.color = selectedTextColor;
 			} else {
 				ar.sel.color = transparent;
-				ar.txt.color = s1;
+				ar.txt.color = normalTextColor;
 			}
 		}
 					
@@ -127,18 +127,18 @@ public class AlarmEditorController : MonoBehaviour
 
 		Color transparent = new Color(1, 1, 1, 0); 
 		Color opaque = new Color(1, 1, 1, 1);
-		Color s1 = new Color( 240 / 255.0f, 252 / 255.0f, 1, 1 );
-		Color s2 = new Color( 198 / 255.0f, 1, 143 / 255.0f, 1);
+		Color normalTextColor = new Color( 240 / 255.0f, 252 / 255.0f, 1, 1 );
+		Color selectedTextColor = new Color( 198 / 255.0f, 1, 143 / 255.0f, 1);
 		
 		for (int i = 0; i < SFXData.KNSoundsCount; i++) {
 			AlarmRow ar = rowsAlarm2[i];
 			
 			if ( i == id ) {
 				ar.sel.color = opaque;
-				ar.txt.color = s2;
+				ar.txt.color = selectedTextColor;
 			} else {
 				ar.sel.color = transparent;
-				ar.txt.color = s1;
+				ar.txt.color = normalTextColor;
 			}
 		}
 					

@@ -10,18 +10,18 @@ public class ControlList : MonoBehaviour
 		private void Awake()
 		{
 				scroller.EventScrollOffsetDidChange += delegate(float offset) {
-						float l = offset + scroller.visibleAreaLength;
+						float visibleAreaMax = offset + scroller.visibleAreaLength;
 						foreach(ControlListItem item in items)
 						{
 								Vector3 pos = item.transform.localPosition;
 								float y = scroller.contentOrigin - pos.y;
 								float y2 = y + item.ItemHeight();
 								// The product is <= 0 when the item's span [y, y2] overlaps the
-								// visible span [offset, l]. With offset 100 and visible length
-								// 200, l = 300: an item at 250-350 gives -250 * 50 < 0 and is
+								// visible span [offset, visibleAreaMax]. With offset 100 and visible length
+								// 200, visibleAreaMax = 300: an item at 250-350 gives -250 * 50 < 0 and is
 								// shown; an item at 400-500 gives -400 * -100 > 0 and is hidden.
 								// Touching edges count as visible.
-								float visibility = (offset - y2) * (l - y);
+								float visibility = (offset - y2) * (visibleAreaMax - y);
 								item.gameObject.SetActive(visibility <= 0);
 						}
 				};

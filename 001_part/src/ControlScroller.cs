@@ -74,9 +74,9 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 	}
 
 	private void StartTouch(int fingerId, Vector3 pos) {
-		Vector3 localPos;
-		if (HitTest(pos, out localPos)) {
-			StartCoroutine(coHandleTouch(fingerId, localPos));
+		Vector3 worldPos;
+		if (HitTest(pos, out worldPos)) {
+			StartCoroutine(coHandleTouch(fingerId, worldPos));
 		}
 	}
 
@@ -132,10 +132,10 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 
 			if (_alwaysInTapRegion) {
 				scrollOff = cursorPosition - startPos;
-				float distance = scrollOff.x * scrollOff.x + scrollOff.y * scrollOff.y;
+				float distanceSquared = scrollOff.x * scrollOff.x + scrollOff.y * scrollOff.y;
 				// Past 5 units (25 squared) the gesture counts as a drag and other controls are
 				// told to ignore touches until release.
-				if (distance > kTouchSlopSquare) {
+				if (distanceSquared > kTouchSlopSquare) {
 					_alwaysInTapRegion = false;
 					UIManager.inst.ignoreTouches = true;
 				}
@@ -185,11 +185,11 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 
 	private IEnumerator coScrollToOffset() {
 		float t0 = Time.realtimeSinceStartup;
-		float startOffsetX = scrollOffset;
+		float startOffset = scrollOffset;
 		float elapsedTime = 0.0f;
 		while (elapsedTime < 0.2f) {
 			float t = Mathf.Clamp01(elapsedTime / 0.2f);
-			float off = Mathf.Lerp(startOffsetX, _scrollToOffset, t);
+			float off = Mathf.Lerp(startOffset, _scrollToOffset, t);
 			_scrollOffset = off;
 			updateScrollOffset();
 			yield return 0;
@@ -212,12 +212,12 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 	/// Tests the screen point against hitBox centred on hitBoxCenter, both scaled by the
 	/// transform's world scale.
 	/// </summary>
-	private bool HitTest(Vector3 pos, out Vector3 localPos) {
+	private bool HitTest(Vector3 pos, out Vector3 worldPos) {
 		if (viewCamera == null) {
-			localPos = pos;
+			worldPos = pos;
 			return false;
 		}
-		localPos = viewCamera.ScreenToWorldPoint(pos);
+		worldPos = viewCamera.ScreenToWorldPoint(pos);
 		Vector3 p = this.transform.position;
 		p.x += hitBoxCenter.x * this.transform.lossyScale.x;
 		p.y += hitBoxCenter.y * this.transform.lossyScale.y;
@@ -225,7 +225,7 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 		float halfy = hitBox.y / 2 * this.transform.lossyScale.y;
 		Vector2 p0 = new Vector2(p.x - halfx, p.y + halfy);
 		Vector2 p1 = new Vector2(p.x + halfx, p.y - halfy);
-		if (localPos.x >= p0.x && localPos.x <= p1.x && localPos.y <= p0.y && localPos.y >= p1.y) {
+		if (worldPos.x >= p0.x && worldPos.x <= p1.x && worldPos.y <= p0.y && worldPos.y >= p1.y) {
 			return true;
 		} else {
 			return false;
@@ -233,7 +233,7 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 	}
 
 	public bool HitBoxFilter(ControlBase ctl, Vector3 pos) {
-		Vector3 localPos;
-		return HitTest(pos, out localPos);
+		Vector3 worldPos;
+		return HitTest(pos, out worldPos);
 	}
 }

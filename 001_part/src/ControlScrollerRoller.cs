@@ -75,9 +75,9 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 	}
 
 	private void StartTouch(int fingerId, Vector3 pos) {
-		Vector3 localPos;
-		if (HitTest(pos, out localPos)) {
-			StartCoroutine(coHandleTouch(fingerId, localPos));
+		Vector3 worldPos;
+		if (HitTest(pos, out worldPos)) {
+			StartCoroutine(coHandleTouch(fingerId, worldPos));
 		}
 	}
 
@@ -128,8 +128,8 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 
 			if (_alwaysInTapRegion) {
 				scrollOff = cursorPosition - startPos;
-				float distance = scrollOff.x * scrollOff.x + scrollOff.y * scrollOff.y;
-				if (distance > kTouchSlopSquare) {
+				float distanceSquared = scrollOff.x * scrollOff.x + scrollOff.y * scrollOff.y;
+				if (distanceSquared > kTouchSlopSquare) {
 					_alwaysInTapRegion = false;
 					UIManager.inst.ignoreTouches = true;
 				}
@@ -192,7 +192,7 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 			y = maxOffset;
 		}
 		
-		float smallSize = 1.5f;
+		float centerSize = 1.5f;
 		float normalSize = 0.75f;
 		
 		// The centred index is the nearest whole item, e.g. 25 / 16.5 rounds to 2.
@@ -219,18 +219,18 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 		float ypos4 = y + itemHeight*3;
 		float ypos5 = y + itemHeight*4;
 		float ypos6 = y + itemHeight*5;
-		// Each factor blends between smallSize and normalSize depending on an entry's distance
+		// Each factor blends between centerSize and normalSize depending on an entry's distance
 		// from the centre row.
-		float cur1 = TimerEngine.LinearY(ypos, min, smallSize, cur, normalSize);
-		float cur2 = TimerEngine.LinearY(ypos, min, smallSize, max, normalSize);
+		float cur1 = TimerEngine.LinearY(ypos, min, centerSize, cur, normalSize);
+		float cur2 = TimerEngine.LinearY(ypos, min, centerSize, max, normalSize);
 		
-		float cur3 = TimerEngine.LinearY(ypos1, min, smallSize, cur, normalSize);
-		float cur4 = TimerEngine.LinearY(ypos2, min, smallSize, cur, normalSize);
-		float cur5 = TimerEngine.LinearY(ypos3, min, smallSize, cur, normalSize);
+		float cur3 = TimerEngine.LinearY(ypos1, min, centerSize, cur, normalSize);
+		float cur4 = TimerEngine.LinearY(ypos2, min, centerSize, cur, normalSize);
+		float cur5 = TimerEngine.LinearY(ypos3, min, centerSize, cur, normalSize);
 
-		float cur6 = TimerEngine.LinearY(ypos4, min, smallSize, max, normalSize);
-		float cur7 = TimerEngine.LinearY(ypos5, min, smallSize, max, normalSize);
-		float cur8 = TimerEngine.LinearY(ypos6, min, smallSize, max, normalSize);
+		float cur6 = TimerEngine.LinearY(ypos4, min, centerSize, max, normalSize);
+		float cur7 = TimerEngine.LinearY(ypos5, min, centerSize, max, normalSize);
+		float cur8 = TimerEngine.LinearY(ypos6, min, centerSize, max, normalSize);
 		
 		for(int i=0; i<textItems.Length; i++) {
 			// Centre entry: its scale is taken from the upper or lower curve depending on which
@@ -257,11 +257,11 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 
 	private IEnumerator coScrollToOffset() {
 		float t0 = Time.realtimeSinceStartup;
-		float startOffsetX = scrollOffset;
+		float startOffset = scrollOffset;
 		float elapsedTime = 0.0f;
 		while (elapsedTime < 0.2f) {
 			float t = Mathf.Clamp01(elapsedTime / 0.2f);
-			float off = Mathf.Lerp(startOffsetX, _scrollToOffset, t);
+			float off = Mathf.Lerp(startOffset, _scrollToOffset, t);
 			_scrollOffset = off;
 			updateScrollOffset();
 			yield return 0;
@@ -279,12 +279,12 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 		UIManager.inst.ignoreTouches = false;
 	}
 
-	private bool HitTest(Vector3 pos, out Vector3 localPos) {
+	private bool HitTest(Vector3 pos, out Vector3 worldPos) {
 		if (viewCamera == null) {
-			localPos = pos;
+			worldPos = pos;
 			return false;
 		}
-		localPos = viewCamera.ScreenToWorldPoint(pos);
+		worldPos = viewCamera.ScreenToWorldPoint(pos);
 		Vector3 p = this.transform.position;
 		p.x += hitBoxCenter.x * this.transform.lossyScale.x;
 		p.y += hitBoxCenter.y * this.transform.lossyScale.y;
@@ -292,7 +292,7 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 		float halfy = hitBox.y / 2 * this.transform.lossyScale.y;
 		Vector2 p0 = new Vector2(p.x - halfx, p.y + halfy);
 		Vector2 p1 = new Vector2(p.x + halfx, p.y - halfy);
-		if (localPos.x >= p0.x && localPos.x <= p1.x && localPos.y <= p0.y && localPos.y >= p1.y) {
+		if (worldPos.x >= p0.x && worldPos.x <= p1.x && worldPos.y <= p0.y && worldPos.y >= p1.y) {
 			return true;
 		} else {
 			return false;
@@ -300,7 +300,7 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 	}
 
 	public bool HitBoxFilter(ControlBase ctl, Vector3 pos) {
-		Vector3 localPos;
-		return HitTest(pos, out localPos);
+		Vector3 worldPos;
+		return HitTest(pos, out worldPos);
 	}
 }

@@ -70,7 +70,7 @@ public class ControlSlider : ControlBase {
 	}
 
 	private bool hitTest(Vector3 pos) {
-		Vector3 localPos = viewCamera.ScreenToWorldPoint(pos);
+		Vector3 worldPos = viewCamera.ScreenToWorldPoint(pos);
 		Vector3 p = thumb.transform.position;
 		Vector2 size = hitBoxSize;
 		size.x *= thumb.transform.lossyScale.x;
@@ -79,7 +79,7 @@ public class ControlSlider : ControlBase {
 		float halfy = size.y / 2;
 		Vector2 p0 = new Vector2(p.x - halfx, p.y + halfy);
 		Vector2 p1 = new Vector2(p.x + halfx, p.y - halfy);
-		if (localPos.x >= p0.x && localPos.x <= p1.x && localPos.y <= p0.y && localPos.y >= p1.y) {
+		if (worldPos.x >= p0.x && worldPos.x <= p1.x && worldPos.y <= p0.y && worldPos.y >= p1.y) {
 			return true;
 		} else {
 			return false;

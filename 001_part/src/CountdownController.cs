@@ -218,13 +218,13 @@ public class CountdownController : MonoBehaviour
 
 		// Layout is derived from the screen aspect. LinearY maps a width/height ratio of 0.75
 		// (4:3) and 0.5625 (16:9) to the given values at each end.
-		var ws = Camera.main.orthographicSize;
+		var camHeight = Camera.main.orthographicSize;
 		var screenRatio = (float)Screen.width / (float)Screen.height;
 
 		var titleHeight = 18.0f;
 		// Puts the 18-unit-high title flush with the top edge of the orthographic view.
-		var distanceFromTop = ws - titleHeight / 2.0f;
-		title.position = new Vector3 (0.0f, distanceFromTop, -1.0f);
+		var titleY = camHeight - titleHeight / 2.0f;
+		title.position = new Vector3 (0.0f, titleY, -1.0f);
 
 		float newObjY = TimerEngine.LinearY (screenRatio, 0.75f, 13.3f, 0.5625f, 17.2f);
 		objectContainer.position = new Vector3 (0.0f, newObjY, 0.0f);

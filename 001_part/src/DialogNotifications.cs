@@ -62,20 +62,20 @@ public class DialogNotifications : DialogBase {
 	/// </summary>
 	private string ButtonImgNameByTimerId(int id, bool active)
 	{
-		string s = string.Empty;
+		string spriteName = string.Empty;
 		BaseTimer timer = TimerEngine.Instance.timers[id];
 		if (timer.timerType == TimerType.SandTimer) {
-			s = "btn_sandtimer";
+			spriteName = "btn_sandtimer";
 		} else if (timer.timerType == TimerType.Countdown) {
-			s = "btn_countdown";
+			spriteName = "btn_countdown";
 		} else if (timer.timerType == TimerType.KitchenTimer) {
-			s = "btn_kitchentimer";
+			spriteName = "btn_kitchentimer";
 		} else {
-			s = "btn_multi";
+			spriteName = "btn_multi";
 		}
 		
-		if(active) s = s + "A";
-		return s;
+		if(active) spriteName = spriteName + "A";
+		return spriteName;
 	}
 	
 	/// <summary>

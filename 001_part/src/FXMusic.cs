@@ -259,19 +259,19 @@ public class FXMusic : MonoBehaviour {
                 // current one while it plays.
                 playlistClipsContainers = new GameObject[playlistClipsNames.Length];
                 for (int i = 0; i < playlistClipsNames.Length; ++i) {
-                    GameObject container = new GameObject(playlistClipsNames[i]);
-                    container.transform.parent = transform;
-                    AudioSource currentAudioSource = container.AddComponent<AudioSource>();
+                    GameObject itemContainer = new GameObject(playlistClipsNames[i]);
+                    itemContainer.transform.parent = transform;
+                    AudioSource audioSource = itemContainer.AddComponent<AudioSource>();
                     AudioClip clip = Resources.Load(playlistClipsNames[i], typeof(AudioClip)) as AudioClip;
                     if (clip == null)
                     {
                         Debug.LogError("Cannot load music clip: " + playlistClipsNames[i]);
                     }
-                    currentAudioSource.playOnAwake = false;
-                    currentAudioSource.volume = volume;
-                    currentAudioSource.clip = clip;
-                    container.SetActive(false);
-                    playlistClipsContainers[i] = container;
+                    audioSource.playOnAwake = false;
+                    audioSource.volume = volume;
+                    audioSource.clip = clip;
+                    itemContainer.SetActive(false);
+                    playlistClipsContainers[i] = itemContainer;
                 }
             }
             else {
@@ -303,18 +303,18 @@ public class FXMusic : MonoBehaviour {
             // Random.Range with int arguments excludes the upper bound, so the pick is always in
             // [i, Length - 1]. Swapping each slot with a random later-or-same slot gives every
             // order the same chance.
-            int secondBlockItem = UnityEngine.Random.Range(i, playlistClipsNames.Length);
-            String tmp          = playlistClipsNames[i];
-            playlistClipsNames[i]               = playlistClipsNames[secondBlockItem];
-            playlistClipsNames[secondBlockItem] = tmp;
+            int swapIndex = UnityEngine.Random.Range(i, playlistClipsNames.Length);
+            String tmp    = playlistClipsNames[i];
+            playlistClipsNames[i]         = playlistClipsNames[swapIndex];
+            playlistClipsNames[swapIndex] = tmp;
 
             // Containers are swapped in step with their names, so index i in
             // playlistClipsContainers always holds the clip named at index i after a reshuffle.
             if (isPlaylistMode && preloadAllClipsInPlaylist && playlistClipsContainers != null)
             {
                 GameObject tmpGo = playlistClipsContainers[i];
-                playlistClipsContainers[i] = playlistClipsContainers[secondBlockItem];
-                playlistClipsContainers[secondBlockItem] = tmpGo;
+                playlistClipsContainers[i] = playlistClipsContainers[swapIndex];
+                playlistClipsContainers[swapIndex] = tmpGo;
             }
         }
     }
@@ -344,9 +344,9 @@ public class FXMusic : MonoBehaviour {
                     {
                         if (playlistClipsContainers != null)
                         {
-                            foreach (GameObject container in playlistClipsContainers)
+                            foreach (GameObject itemContainer in playlistClipsContainers)
                             {
-                                Destroy(container);
+                                Destroy(itemContainer);
                             }
                         }
                         playlistClipsContainers     = null;
@@ -752,19 +752,19 @@ public class FXMusic : MonoBehaviour {
                         playlistClipsContainers = new GameObject[playlistClipsNames.Length];
                         for (int i = 0; i < playlistClipsNames.Length; ++i)
                         {
-                            GameObject container = new GameObject(playlistClipsNames[i]);
-                            container.transform.parent = transform;
-                            AudioSource currentAudioSource = container.AddComponent<AudioSource>();
+                            GameObject itemContainer = new GameObject(playlistClipsNames[i]);
+                            itemContainer.transform.parent = transform;
+                            AudioSource audioSource = itemContainer.AddComponent<AudioSource>();
                             AudioClip clip = Resources.Load(playlistClipsNames[i], typeof(AudioClip)) as AudioClip;
                             if (clip == null)
                             {
                                 Debug.LogError("Cannot load music clip: " + playlistClipsNames[i]);
                             }
-                            currentAudioSource.playOnAwake = false;
-                            currentAudioSource.volume = volume;
-                            currentAudioSource.clip = clip;
-                            container.SetActive(false);
-                            playlistClipsContainers[i] = container;
+                            audioSource.playOnAwake = false;
+                            audioSource.volume = volume;
+                            audioSource.clip = clip;
+                            itemContainer.SetActive(false);
+                            playlistClipsContainers[i] = itemContainer;
                         }
                     }
                 }

@@ -24,16 +24,16 @@ public class FrameRenderer : MonoBehaviour
         // four quads (top, right, bottom, left), each made of two triangles
         int[] quadIdx = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 0, 1 };
         int quadOffset = 0;
-        int m_IdxIndex = 0;
+        int indexPos = 0;
         for (int j = 0; j < 4; j++)
         {
-            m_Indices[m_IdxIndex++] = quadIdx[0 + quadOffset];
-            m_Indices[m_IdxIndex++] = quadIdx[1 + quadOffset];
-            m_Indices[m_IdxIndex++] = quadIdx[2 + quadOffset];
+            m_Indices[indexPos++] = quadIdx[0 + quadOffset];
+            m_Indices[indexPos++] = quadIdx[1 + quadOffset];
+            m_Indices[indexPos++] = quadIdx[2 + quadOffset];
 
-            m_Indices[m_IdxIndex++] = quadIdx[2 + quadOffset];
-            m_Indices[m_IdxIndex++] = quadIdx[1 + quadOffset];
-            m_Indices[m_IdxIndex++] = quadIdx[3 + quadOffset];
+            m_Indices[indexPos++] = quadIdx[2 + quadOffset];
+            m_Indices[indexPos++] = quadIdx[1 + quadOffset];
+            m_Indices[indexPos++] = quadIdx[3 + quadOffset];
             // Each quad uses two neighbouring corner pairs, so the offset moves by one pair (two
             // indices).
             quadOffset += 2;
@@ -53,29 +53,29 @@ public class FrameRenderer : MonoBehaviour
     {
         Vector3[] vertices = m_Mesh.vertices;
         // use UI size get outline size;
-        float pHalf = frameSize.x / 2;
-        float pHalfTrim = frameSize.y / 2;
-        Vector3[] points1 = new Vector3[]
+        float halfWidth = frameSize.x / 2;
+        float halfHeight = frameSize.y / 2;
+        Vector3[] innerPoints = new Vector3[]
         {
-            new Vector3(pHalf, pHalfTrim, 0f),
-            new Vector3(pHalf, -pHalfTrim, 0f),
-            new Vector3(-pHalf, -pHalfTrim, 0f),
-            new Vector3(-pHalf, pHalfTrim, 0f)
+            new Vector3(halfWidth, halfHeight, 0f),
+            new Vector3(halfWidth, -halfHeight, 0f),
+            new Vector3(-halfWidth, -halfHeight, 0f),
+            new Vector3(-halfWidth, halfHeight, 0f)
         };
         // The outer rectangle is grown by frameWidth on each side, e.g. size 100x50 with width 4
         // gives outer half sizes 54 and 29.
-        pHalf = pHalf + frameWidth;
-        pHalfTrim = pHalfTrim + frameWidth;
-        Vector3[] points2 = new Vector3[]{
-            new Vector3(pHalf, pHalfTrim, 0f),
-            new Vector3(pHalf, -pHalfTrim, 0f),
-            new Vector3(-pHalf, -pHalfTrim, 0f),
-            new Vector3(-pHalf, pHalfTrim, 0f)
+        halfWidth = halfWidth + frameWidth;
+        halfHeight = halfHeight + frameWidth;
+        Vector3[] outerPoints = new Vector3[]{
+            new Vector3(halfWidth, halfHeight, 0f),
+            new Vector3(halfWidth, -halfHeight, 0f),
+            new Vector3(-halfWidth, -halfHeight, 0f),
+            new Vector3(-halfWidth, halfHeight, 0f)
         };
         for (int i = 0; i < 4; i++)
         {
-            vertices[i * 2] = points1[i];
-            vertices[i * 2 + 1] = points2[i];
+            vertices[i * 2] = innerPoints[i];
+            vertices[i * 2 + 1] = outerPoints[i];
         }
         m_Mesh.vertices = vertices;
         m_Mesh.SetTriangles(m_Indices, 0);

@@ -120,7 +120,7 @@ public class GraphicsEngine : MonoBehaviour {
     float curScale = 1f;
 
     //width to height ratio of the screen, used to interpolate between 3:4 and 9:16 layouts
-    float widthToContentRatio = (float)Screen.width / (float)Screen.height;
+    float screenRatio = (float)Screen.width / (float)Screen.height;
 
 
     //Do a transition
@@ -132,37 +132,37 @@ public class GraphicsEngine : MonoBehaviour {
       // LinearY maps the aspect ratio onto a line through (0.75, a) and (0.5625, b), so a 3:4
       // screen gets the first value and a 9:16 screen the second. A 0.65 ratio gives a value
       // between them.
-      curOffsetY = TimerEngine.LinearY(widthToContentRatio, 0.75f, 25.88233f, 0.5625f, 36f);
-      curScale = TimerEngine.LinearY(widthToContentRatio, 0.75f, 0.56f, 0.5625f, 0.70f);
+      curOffsetY = TimerEngine.LinearY(screenRatio, 0.75f, 25.88233f, 0.5625f, 36f);
+      curScale = TimerEngine.LinearY(screenRatio, 0.75f, 0.56f, 0.5625f, 0.70f);
     }
     else if (type == TimerView.KitchenTimer)
     {
       //kitchen
       curOffsetX = 0f;
-      curOffsetY = TimerEngine.LinearY(widthToContentRatio, 0.75f, 18.0834f, 0.5625f, 16.25406f);
-      curScale = TimerEngine.LinearY(widthToContentRatio, 0.75f, 0.9f, 0.5625f, 1.1f);
+      curOffsetY = TimerEngine.LinearY(screenRatio, 0.75f, 18.0834f, 0.5625f, 16.25406f);
+      curScale = TimerEngine.LinearY(screenRatio, 0.75f, 0.9f, 0.5625f, 1.1f);
     }
     else if (type == TimerView.Countdown)
     {
       //cd
       curOffsetX = 0;
-      curOffsetY = TimerEngine.LinearY(widthToContentRatio, 0.75f, -12.51294f, 0.5625f, -14.438f);
-      curScale = TimerEngine.LinearY(widthToContentRatio, 0.75f, 0.75f, 0.5625f, 0.95f);
+      curOffsetY = TimerEngine.LinearY(screenRatio, 0.75f, -12.51294f, 0.5625f, -14.438f);
+      curScale = TimerEngine.LinearY(screenRatio, 0.75f, 0.75f, 0.5625f, 0.95f);
     }
     else if (type == TimerView.Stopwatch)
     {
       //sw
       curOffsetX = 0;
-      curOffsetY = TimerEngine.LinearY(widthToContentRatio, 0.75f, 41.24f, 0.5625f, 56.13f);
-      curScale = TimerEngine.LinearY(widthToContentRatio, 0.75f, 0.75f, 0.5625f, 0.90f);
+      curOffsetY = TimerEngine.LinearY(screenRatio, 0.75f, 41.24f, 0.5625f, 56.13f);
+      curScale = TimerEngine.LinearY(screenRatio, 0.75f, 0.75f, 0.5625f, 0.90f);
     }
     else if (type == TimerView.TimeEditor || type == TimerView.AlarmEditor)
     {
       //edt
       curOffsetX = -22.7f;
       // Both anchor values are equal, so the editor layout ignores the aspect ratio.
-      curOffsetY = TimerEngine.LinearY(widthToContentRatio, 0.75f, -92.97f, 0.5625f, -92.97f);
-      curScale = TimerEngine.LinearY(widthToContentRatio, 0.75f, 0.5f, 0.5625f, 0.50f);
+      curOffsetY = TimerEngine.LinearY(screenRatio, 0.75f, -92.97f, 0.5625f, -92.97f);
+      curScale = TimerEngine.LinearY(screenRatio, 0.75f, 0.5f, 0.5625f, 0.50f);
     }
     else
     {

@@ -23,9 +23,9 @@ public class IndicatorMask : MonoBehaviour
 		float sin = Mathf.Sin(angle);
 		float cos = Mathf.Cos(angle);
 		float orbitRadius     = 35.81757f; 
-		float KitchenribRadius = 23.82f;
+		float kitchenOrbitRadius = 23.82f;
 		
-		if (isKitchenTimer)	orbitRadius = KitchenribRadius;
+		if (isKitchenTimer)	orbitRadius = kitchenOrbitRadius;
 		
 		round2.transform.localPosition = new Vector3(orbitRadius * sin, orbitRadius * cos, -3f);
 		round2.transform.localRotation = Quaternion.Euler(0, 0, ((2f * Mathf.PI) - angle) * Mathf.Rad2Deg);

@@ -149,25 +149,25 @@ public class KitchenController : MonoBehaviour
 		// 0.5625 the dial sits at y 17.2 with scale 1.2.
 		float topY = Camera.main.orthographicSize;
 		float mainAspect = (float)Screen.width / (float)Screen.height;
-		float textOffset = 18;
-		float deltaY = topY - (textOffset / 2);
-		title.transform.position = new Vector3(0, deltaY, -1);
+		float titleHeight = 18;
+		float titleY = topY - (titleHeight / 2);
+		title.transform.position = new Vector3(0, titleY, -1);
 		
-		float pos1 = TimerEngine.LinearY(mainAspect, 0.75f, 13.3f, 0.5625f, 17.2f);
-		objectContainer.transform.position = new Vector3(0, pos1, 0);
+		float objectY = TimerEngine.LinearY(mainAspect, 0.75f, 13.3f, 0.5625f, 17.2f);
+		objectContainer.transform.position = new Vector3(0, objectY, 0);
 		newObjectScale = TimerEngine.LinearY(mainAspect, 0.75f, 0.9f, 0.5625f, 1.2f);
 		objectContainer.localScale = new Vector3(newObjectScale, newObjectScale, newObjectScale);
 		
-		float pos2 = TimerEngine.LinearY(mainAspect, 0.75f, -46.1f, 0.5625f, -60.7f);
-		timerDisplay.transform.position = new Vector3(-8.5f, pos2, 0);
+		float displayY = TimerEngine.LinearY(mainAspect, 0.75f, -46.1f, 0.5625f, -60.7f);
+		timerDisplay.transform.position = new Vector3(-8.5f, displayY, 0);
 		float newScale = TimerEngine.LinearY(mainAspect, 0.75f, 1.2f, 0.5625f, 1.2f);
 		timerDisplay.transform.localScale = new Vector3(newScale, newScale, newScale);
 		
-		float pos3 = TimerEngine.LinearY(mainAspect, 0.75f, -55.5f, 0.5625f, -74.9f);
-		line.transform.position = new Vector3(0, pos3, -1);
+		float lineY = TimerEngine.LinearY(mainAspect, 0.75f, -55.5f, 0.5625f, -74.9f);
+		line.transform.position = new Vector3(0, lineY, -1);
 		
-		float pos4 = TimerEngine.LinearY(mainAspect, 0.75f, -65.4f, 0.5625f, -88.6f);
-		btnReset.transform.position = new Vector3(0, pos4, -1);
+		float buttonY = TimerEngine.LinearY(mainAspect, 0.75f, -65.4f, 0.5625f, -88.6f);
+		btnReset.transform.position = new Vector3(0, buttonY, -1);
 		
 		// OnEnable can run before Start, so this call and the one there both go through the guard
 		// and marks are built only once.
@@ -189,13 +189,13 @@ public class KitchenController : MonoBehaviour
 		const float radius = 31;
 		// 12 marks spaced at 30 degrees; Sin for x and Cos for y place mark 0 at twelve o'clock
 		// and go clockwise.
-		const float halfAngle = Mathf.PI / 6; // 30 grad
+		const float hourMarkAngle = Mathf.PI / 6; // 30 grad
 		
 		for (int i = 0; i < 12; i++) {	
 			
 			hourMarks[i] = Instantiate(prefabHourMark, Vector3.zero, Quaternion.identity) as Transform;
 			hourMarks[i].parent = objectContainer;
-			hourMarks[i].localPosition = new Vector3 (radius*Mathf.Sin(halfAngle*i), radius*Mathf.Cos(halfAngle*i), -5);
+			hourMarks[i].localPosition = new Vector3 (radius*Mathf.Sin(hourMarkAngle*i), radius*Mathf.Cos(hourMarkAngle*i), -5);
 		}
 		// Mark 0 at twelve o'clock gets its own sprite and white colour.
 		hourMarks[0].GetComponent<tk2dSprite>().color = Color.white;
@@ -463,11 +463,11 @@ public class KitchenController : MonoBehaviour
 					}
 				}
 				if (seconds >= 0) {
-					Transform min = secMarks[seconds];
+					Transform secMark = secMarks[seconds];
 					GoTweenFlow tween = new GoTweenFlow();
 					tween.autoRemoveOnComplete = true;
-					tween.insert(0, new GoTween(min, 0.15f, new GoTweenConfig().scale(new Vector3(2, 2, 2), false)));
-					tween.insert(0.2f, new GoTween(min, 0.15f, new GoTweenConfig().scale(new Vector3(1, 1, 1), false).onComplete(objX => { min.gameObject.SetActive(false); } )));
+					tween.insert(0, new GoTween(secMark, 0.15f, new GoTweenConfig().scale(new Vector3(2, 2, 2), false)));
+					tween.insert(0.2f, new GoTween(secMark, 0.15f, new GoTweenConfig().scale(new Vector3(1, 1, 1), false).onComplete(objX => { secMark.gameObject.SetActive(false); } )));
 					tween.play ();
 				}
 			} else {

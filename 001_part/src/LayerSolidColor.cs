@@ -31,12 +31,12 @@ public class LayerSolidColor : MonoBehaviour
     {
         Vector3[] vertices = m_Mesh.vertices;
         // use UI size get outline size;
-        float  pHalf = frameSize.x / 2;
-        float  pHalfTrim = frameSize.y / 2;
-        vertices[0] = new Vector3(-pHalf, -pHalfTrim, 0f);
-        vertices[1] = new Vector3(-pHalf, pHalfTrim, 0f);
-        vertices[2] = new Vector3(pHalf, -pHalfTrim, 0f);
-        vertices[3] = new Vector3(pHalf, pHalfTrim, 0f);
+        float  halfWidth = frameSize.x / 2;
+        float  halfHeight = frameSize.y / 2;
+        vertices[0] = new Vector3(-halfWidth, -halfHeight, 0f);
+        vertices[1] = new Vector3(-halfWidth, halfHeight, 0f);
+        vertices[2] = new Vector3(halfWidth, -halfHeight, 0f);
+        vertices[3] = new Vector3(halfWidth, halfHeight, 0f);
 
         m_Mesh.vertices = vertices;
         m_Mesh.SetTriangles(m_Indices, 0);

@@ -452,7 +452,7 @@ public class PageScroller : ControlBase
 	/// <param name="pos">Position.</param>
 	void StartTouch(int fingerId, Vector3 pos)
 	{
-		Vector3 pos2 = viewCamera.ScreenToWorldPoint(pos);
+		Vector3 worldPos = viewCamera.ScreenToWorldPoint(pos);
 
 		Vector3 off = transform.position;
 		float halfWidth = touchZone.x / 2f;
@@ -463,9 +463,9 @@ public class PageScroller : ControlBase
 
 		// World-space hit test against a touchZone box centred on this object (200 x 200 by
 		// default); touches outside it are ignored.
-		if (pos2.x >= topLeft.x && pos2.x <= bottomRight.x && pos2.y <= topLeft.y && pos2.y >= bottomRight.y)
+		if (worldPos.x >= topLeft.x && worldPos.x <= bottomRight.x && worldPos.y <= topLeft.y && worldPos.y >= bottomRight.y)
 		{
-			StartCoroutine(coHandleTouch(fingerId, pos2));
+			StartCoroutine(coHandleTouch(fingerId, worldPos));
 		}
 	}
 
@@ -549,8 +549,8 @@ public class PageScroller : ControlBase
 			if (_stillInTapRegion)
 			{
 				scrollOff = cursorPosition - startPos;
-				float distance = (scrollOff.x * scrollOff.x) + (scrollOff.y * scrollOff.y);
-				if (distance > kTouchSlopSquare)
+				float distanceSquared = (scrollOff.x * scrollOff.x) + (scrollOff.y * scrollOff.y);
+				if (distanceSquared > kTouchSlopSquare)
 				{
 					_stillInTapRegion = false;
 					// Once the touch becomes a drag, other UI touch handling is suppressed until

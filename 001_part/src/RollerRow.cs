@@ -8,16 +8,16 @@ public class RollerRow : MonoBehaviour
 	public tk2dSprite s1;
 	public tk2dSprite s2;
 	
-	public void SetNumber( int s )	{
-		if ( s == -1 ) {
+	public void SetNumber( int number )	{
+		if ( number == -1 ) {
 			s1.gameObject.SetActive(false);
 			s2.gameObject.SetActive(false);
 		} else {
 			s1.gameObject.SetActive(true);
 			s2.gameObject.SetActive(true);
 			
-			int	dig1 = Digit1( s );
-			int dig2 = Digit2( s );
+			int	dig1 = Digit1( number );
+			int dig2 = Digit2( number );
 	
 			SetDigit( s1, dig1 );
 			SetDigit( s2, dig2 );
@@ -44,21 +44,21 @@ public class RollerRow : MonoBehaviour
 	void SetDigit( tk2dSprite sp, int num )	{
 		if( sp == null ) return;
 		
-		string frameName = "d{0}";
-		string frameName2;
+		string frameFormat = "d{0}";
+		string frameName;
 	
 		// A digit outside 0 to 9, such as one from a negative number other than -1, uses the "dc"
 		// frame.
 		if ( num >= 0 && num <= 9 ) {
-			frameName2 = string.Format( frameName, num );		
+			frameName = string.Format( frameFormat, num );		
 		} else {
-			frameName2 = string.Format( frameName, "c" );		
+			frameName = string.Format( frameFormat, "c" );		
 		}
 			
 		// The object name caches the current frame, so SetSprite runs only when the digit changes.
-		if ( ! sp.name.Equals( frameName2 ) ) {
-			sp.name = frameName2;
-			sp.SetSprite( frameName2 );
+		if ( ! sp.name.Equals( frameName ) ) {
+			sp.name = frameName;
+			sp.SetSprite( frameName );
 		}
 	}
 }

@@ -253,16 +253,16 @@ public class SandTimerController : MonoBehaviour
             0.5625f, 1.2f);
         objectContainer.localScale = new Vector3(newObjectScale, newObjectScale, newObjectScale);
 
-        float desY = TimerEngine.LinearY(ratio,
+        float displayY = TimerEngine.LinearY(ratio,
             0.75f, -46.1f,
             0.5625f, -60.7f);
 
-        timerDisplay.transform.position = new Vector3(0, desY, 0);
+        timerDisplay.transform.position = new Vector3(0, displayY, 0);
 
-        float desScale = TimerEngine.LinearY(ratio,
+        float displayScale = TimerEngine.LinearY(ratio,
             0.75f, 1.2f,
             0.5625f, 1.5f);
-        timerDisplay.transform.localScale = new Vector3(desScale, desScale, desScale);
+        timerDisplay.transform.localScale = new Vector3(displayScale, displayScale, displayScale);
 
         float lineY = TimerEngine.LinearY(ratio,
             0.75f, -55.5f,

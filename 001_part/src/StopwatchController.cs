@@ -270,19 +270,19 @@ public class StopwatchController : MonoBehaviour
 		};
 		
 		btnComplexCopy.ButtonPressedEvent += (sender) => {
-				string x = string.Empty;
+				string clipboardText = string.Empty;
 				// Copies every result as "NNN>  HH:MM:SS.mmm", one per line. Hours are total
 				// hours, so 27 hours prints as 27, not 03. Lap time is used in both lap and split
 				// modes.
 				for (int i = 0; i < timer.stopwatchList.Count; i++)
 				{
-					x += (i+1).ToString("D3")+">  ";
+					clipboardText += (i+1).ToString("D3")+">  ";
 					TimeSpan t; t = TimeSpan.FromSeconds(timer.StopwatchLapTime(i));	
-					x += ((int)t.TotalHours).ToString("D2") +":"+ t.Minutes.ToString("D2") +":" 
+					clipboardText += ((int)t.TotalHours).ToString("D2") +":"+ t.Minutes.ToString("D2") +":" 
 					+ t.Seconds.ToString("D2")+"."+t.Milliseconds.ToString("D3")+"\n";
 				}
 
-				AndroidLocalNotificationBridge.CopyTextToClipboard(x);
+				AndroidLocalNotificationBridge.CopyTextToClipboard(clipboardText);
 		};
 		
 		btnReset.ButtonPressedEvent += (sender) => {
@@ -328,14 +328,14 @@ public class StopwatchController : MonoBehaviour
 		float resetY = TimerEngine.LinearY(aspect, 0.75f, -65.4f, 0.5625f, -88.6f);
 		btnReset.transform.position = new Vector3(0, resetY, -1);
 		
-		float yC1 = TimerEngine.LinearY(aspect, 0.75f, -27.8f, 0.5625f, -30f);
-		areaDisplay.transform.position = new Vector3(0, yC1, 0);
+		float displayAreaY = TimerEngine.LinearY(aspect, 0.75f, -27.8f, 0.5625f, -30f);
+		areaDisplay.transform.position = new Vector3(0, displayAreaY, 0);
 		
-		float yC2 = TimerEngine.LinearY(aspect, 0.75f, 26.6f, 0.5625f, 35.1f);
-		areaCells.transform.position = new Vector3(0, yC2, 0);
+		float cellsAreaY = TimerEngine.LinearY(aspect, 0.75f, 26.6f, 0.5625f, 35.1f);
+		areaCells.transform.position = new Vector3(0, cellsAreaY, 0);
 		
-		float yC3 = TimerEngine.LinearY(aspect, 0.75f, -42.5f, 0.5625f, -54f);
-		areaButtons.transform.position = new Vector3(0, yC3, 0);
+		float buttonsAreaY = TimerEngine.LinearY(aspect, 0.75f, -42.5f, 0.5625f, -54f);
+		areaButtons.transform.position = new Vector3(0, buttonsAreaY, 0);
 		
 		// ------------------- Complex Stopwatch -----------------
 		timerDisplayComplex.transform.localPosition = new Vector3(-8.5f, 3.7f, 0);

@@ -18,13 +18,13 @@ public class Str
 	
 	public static TLang DefaultLanguage()
 	{
-		var ll = TLang.en;
+		var language = TLang.en;
 		// Only Russian maps to ru; every other system language falls back to en.
 		if ( Application.systemLanguage == SystemLanguage.Russian )
 		{
-			ll = TLang.ru;
+			language = TLang.ru;
 		}
-		return ll;
+		return language;
 	}
 	
 	public static void SetLanguage( TLang language )
@@ -48,13 +48,13 @@ public class Str
 		}
 				
 		var reader = new StringReader( tasset.text );
-		string ss;		
+		string line;		
 		var key = string.Empty;
 		var val = string.Empty;
 		
-		while ( (ss = reader.ReadLine()) != null )
+		while ( (line = reader.ReadLine()) != null )
 		{
-			if ( ParseLangStr( ss, out key, out val ) )
+			if ( ParseLangStr( line, out key, out val ) )
 			{
 				// A repeated key keeps the last value.
 				instance.dictionary[ key ] = val;
@@ -282,12 +282,12 @@ public class Str
 		return text;
 	}
 	
-	public static int TextLines( string ss )
+	public static int TextLines( string text )
 	{
 		// Counts only '\n', so an empty string gives 1.
 		var lines = 1;
 
-		foreach( char c in ss ) 
+		foreach( char c in text ) 
 		{
 			if ( c == '\n') lines ++;
 		}

@@ -260,19 +260,19 @@ public class TimeEditorController : MonoBehaviour
     /// Mode 0 is hours, 1 is minutes, 2 is seconds, matching the roller order set in Start. Only
     /// the roller fields change; the keypad digits are refreshed in Activate.
     /// </summary>
-    public void RollerSelect(int mode, int digit)
+    public void RollerSelect(int mode, int value)
     {
         if (mode == 0)
         {
-            rH = digit;
+            rH = value;
         }
         else if (mode == 1)
         {
-            rM = digit;
+            rM = value;
         }
         else if (mode == 2)
         {
-            rS = digit;
+            rS = value;
         }
     }
 
@@ -456,49 +456,49 @@ public class TimeEditorController : MonoBehaviour
 
         // Width over height. The LinearY calls below take their values at 0.75 and 0.5625, the 3:4
         // and 9:16 portrait ratios.
-        float resolutionScale = (float)Screen.width / (float)Screen.height;
+        float screenRatio = (float)Screen.width / (float)Screen.height;
 
         // =================================================
         // TIMER DISPLAY
         // =================================================
-        float a1 = TimerEngine.LinearY(resolutionScale, 0.75f, 33.0f, 0.5625f, 38.7f);
-        timerDisplay.transform.localPosition = new Vector3(0.0f, a1, -1.0f);
+        float timerDisplayY = TimerEngine.LinearY(screenRatio, 0.75f, 33.0f, 0.5625f, 38.7f);
+        timerDisplay.transform.localPosition = new Vector3(0.0f, timerDisplayY, -1.0f);
 
-        float a2 = TimerEngine.LinearY(resolutionScale, 0.75f, 1.1f, 0.5625f, 1.5f);
-        timerDisplay.transform.localScale = new Vector3(a2, a2, a2);
+        float timerDisplayScale = TimerEngine.LinearY(screenRatio, 0.75f, 1.1f, 0.5625f, 1.5f);
+        timerDisplay.transform.localScale = new Vector3(timerDisplayScale, timerDisplayScale, timerDisplayScale);
 
         // =================================================
         // TOP PANEL
         // =================================================
-        float b1 = TimerEngine.LinearY(resolutionScale, 0.75f, 58.00f, 0.5625f, 80.9f);
-        TopPanel.localPosition = new Vector3(0.0f, b1, 0.0f);        
+        float topPanelY = TimerEngine.LinearY(screenRatio, 0.75f, 58.00f, 0.5625f, 80.9f);
+        TopPanel.localPosition = new Vector3(0.0f, topPanelY, 0.0f);        
 
         // =================================================
         // BUTTONS PANEL
         // =================================================
-        float c1 = TimerEngine.LinearY(resolutionScale, 0.75f, -15.00f, 0.5625f, -32.00f);
-        buttonsPanel.localPosition = new Vector3(0.0f, c1, -1.0f);
+        float buttonsPanelY = TimerEngine.LinearY(screenRatio, 0.75f, -15.00f, 0.5625f, -32.00f);
+        buttonsPanel.localPosition = new Vector3(0.0f, buttonsPanelY, -1.0f);
 
-        float c2 = TimerEngine.LinearY(resolutionScale, 0.75f, 0.9f, 0.5625f, 1.0f);
-        buttonsPanel.localScale = new Vector3(1.0f, c2, 1.0f);
+        float buttonsPanelScaleY = TimerEngine.LinearY(screenRatio, 0.75f, 0.9f, 0.5625f, 1.0f);
+        buttonsPanel.localScale = new Vector3(1.0f, buttonsPanelScaleY, 1.0f);
 
-        float c3 = TimerEngine.LinearY(resolutionScale, 0.75f, -67.22368f, 0.5625f, -89.3f);
-        btnDone.transform.localPosition = new Vector3(36.0f, c3, -1.0f);
-        btnMode.transform.localPosition = new Vector3(-36.0f, c3, -1.0f);
+        float bottomButtonsY = TimerEngine.LinearY(screenRatio, 0.75f, -67.22368f, 0.5625f, -89.3f);
+        btnDone.transform.localPosition = new Vector3(36.0f, bottomButtonsY, -1.0f);
+        btnMode.transform.localPosition = new Vector3(-36.0f, bottomButtonsY, -1.0f);
 
-        float d1 = TimerEngine.LinearY(resolutionScale, 0.75f, -57.90f, 0.5625f, -78.9f);
-        img_line_wide.localPosition = new Vector3(0.0f, d1, -1.0f);
+        float lineY = TimerEngine.LinearY(screenRatio, 0.75f, -57.90f, 0.5625f, -78.9f);
+        img_line_wide.localPosition = new Vector3(0.0f, lineY, -1.0f);
 
         // =================================================
         // ROLLER SETTINGS
         // =================================================
         cameraScroll.orthographicSize = Camera.main.orthographicSize;
 
-        float f1 = TimerEngine.LinearY(resolutionScale, 0.75f, 1.0f, 0.5625f, 1.25f);
-        RollerMode.localScale = new Vector3(f1, f1, f1);
+        float rollerScale = TimerEngine.LinearY(screenRatio, 0.75f, 1.0f, 0.5625f, 1.25f);
+        RollerMode.localScale = new Vector3(rollerScale, rollerScale, rollerScale);
 
-        float f2 = TimerEngine.LinearY(resolutionScale, 0.75f, -4.50f, 0.5625f, 0f);
-        RollerMode.localPosition = new Vector3(0, f2, -1.0f);
+        float rollerY = TimerEngine.LinearY(screenRatio, 0.75f, -4.50f, 0.5625f, 0f);
+        RollerMode.localPosition = new Vector3(0, rollerY, -1.0f);
 
         // Row y positions are 64.5 - i*16.5, so row 0 sits at 64.5 and row 63 at -975.
         float item_height = 16.5f;

@@ -164,10 +164,10 @@ public class TimerEngine : MonoBehaviour
 			
 				// Scales the camera from a 768 x 1366 reference: size = 100 * (H / W) * (768 /
 				// 1366). A 768 x 1366 screen gives 100, and a taller screen gives a larger size.
-				float width = 1366.0f;
-				float aspect = (768f / Screen.width);
+				float referenceHeight = 1366.0f;
+				float widthScale = (768f / Screen.width);
 				
-				float finalAspect = (Screen.height * aspect) / width; 
+				float finalAspect = (Screen.height * widthScale) / referenceHeight; 
 				float cameraSize = 100.0f * finalAspect; 
 				
 				cameraMain.orthographicSize = cameraSize;

@@ -424,14 +424,14 @@ public class UISlicedSprite : tk2dBaseSprite {
 			
 			// Convert uvs into ranges 0f,borderLeft,1f-borderRight,1f
 			
-			Vector2[] R = def.uvs;
+			Vector2[] spriteUvs = def.uvs;
 			Vector2 xuv = def.uvs[1]-def.uvs[0]; // X unit 
     		Vector2 yuv = def.uvs[2]-def.uvs[0]; // Y unit					
 				
 			Vector3 vertexLayoutOffset = new Vector3(ox, oy, 0);
 						
 			// Set vertices and UVs												
-			Vector3[] r = new Vector3[] { 
+			Vector3[] rowOrigins = new Vector3[] { 
 				vertexLayoutOffset,
 				vertexLayoutOffset+ new Vector3(0,borderBottom,0),
 				vertexLayoutOffset+ new Vector3(0,height-borderTop,0),
@@ -440,22 +440,22 @@ public class UISlicedSprite : tk2dBaseSprite {
 			
 			// UV rows mirror the vertex rows, using the border ratios directly because they are
 			// fractions of the sprite's UV extent.
-			Vector2[] r2 = new Vector2[] {
-				R[0], R[0]+yuv*this.borderBottom,
-				R[0]+yuv*(1 - this.borderTop), R[0]+yuv
+			Vector2[] rowUvs = new Vector2[] {
+				spriteUvs[0], spriteUvs[0]+yuv*this.borderBottom,
+				spriteUvs[0]+yuv*(1 - this.borderTop), spriteUvs[0]+yuv
 			};
 			
 			for (int i = 0; i < 4; i++)
             {
-				meshVertices[i*4+0] = Vector3.Scale(r[i], scale);
-				meshVertices[i*4+1] = Vector3.Scale(r[i]+new Vector3(borderLeft,0,0), scale);
-				meshVertices[i*4+2] = Vector3.Scale(r[i]+new Vector3(width-borderRight,0,0), scale);
-				meshVertices[i*4+3] = Vector3.Scale(r[i]+new Vector3(width,0,0), scale);
+				meshVertices[i*4+0] = Vector3.Scale(rowOrigins[i], scale);
+				meshVertices[i*4+1] = Vector3.Scale(rowOrigins[i]+new Vector3(borderLeft,0,0), scale);
+				meshVertices[i*4+2] = Vector3.Scale(rowOrigins[i]+new Vector3(width-borderRight,0,0), scale);
+				meshVertices[i*4+3] = Vector3.Scale(rowOrigins[i]+new Vector3(width,0,0), scale);
 				
-				meshUvs[i*4+0] = r2[i];
-				meshUvs[i*4+1] = r2[i] + xuv*this.borderLeft;
-				meshUvs[i*4+2] = r2[i] + xuv*(1 - this.borderRight);
-				meshUvs[i*4+3] = r2[i] + xuv;
+				meshUvs[i*4+0] = rowUvs[i];
+				meshUvs[i*4+1] = rowUvs[i] + xuv*this.borderLeft;
+				meshUvs[i*4+2] = rowUvs[i] + xuv*(1 - this.borderRight);
+				meshUvs[i*4+3] = rowUvs[i] + xuv;
 			}
 						
 			
@@ -465,7 +465,7 @@ public class UISlicedSprite : tk2dBaseSprite {
 			{
 				// Tile width is already scaled, so dc is added to vertices that were scaled in the
 				// loop above.
-				float cw = (innerCenterWidth / ch)*scale.x;
+				float cellWidth = (innerCenterWidth / ch)*scale.x;
 				Vector3 dc = Vector3.zero;
 			
 				int[] lIn = new int[] { 1,5,9,13 };
@@ -473,7 +473,7 @@ public class UISlicedSprite : tk2dBaseSprite {
 	
 				for(int di = 1; di < ch; ++di)
 				{
-					dc.x += cw;
+					dc.x += cellWidth;
 					
 					// Each step copies the left inner column moved right and gives it the right
 					// inner UVs, closing the previous tile, then a second column at the same spot
@@ -641,13 +641,13 @@ public class UISlicedSprite : tk2dBaseSprite {
 				if(_centerTile && (cv > 1 || ch > 1))
 				{
 					// Size of each tile
-					Vector2 c = new Vector2((innerCenterWidth / ch)*scale.x,(innerCenterHeight / cv)*scale.y);
-					Vector3 s = meshVertices[5];						
-					Vector3[] tileCorners = new Vector3[] { Vector3.zero, new Vector3(0,c.y,0), new Vector3(c.x,0,0), new Vector3(c.x,c.y,0) };
+					Vector2 tileSize = new Vector2((innerCenterWidth / ch)*scale.x,(innerCenterHeight / cv)*scale.y);
+					Vector3 rowStart = meshVertices[5];						
+					Vector3[] tileCorners = new Vector3[] { Vector3.zero, new Vector3(0,tileSize.y,0), new Vector3(tileSize.x,0,0), new Vector3(tileSize.x,tileSize.y,0) };
 					
 					for(int di = 0; di < cv; ++di)
 					{
-						Vector3 v = s;
+						Vector3 v = rowStart;
 						
 						for(int dj = 0; dj < ch; ++dj)
 						{
@@ -671,10 +671,10 @@ public class UISlicedSprite : tk2dBaseSprite {
 							meshIndices[offset++] = voff+3;
 							
 							voff+=4;
-							v.x += c.x;
+							v.x += tileSize.x;
 						}
 							
-						s.y += c.y;
+						rowStart.y += tileSize.y;
 					}
 				}
 				else

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Subclass of tk2dSpriteAnimator that uses 2dtk's UI time-class which can run
+/// Subclass of tk2dSpriteAnimator that uses tk2d's UI time-class which can run
 /// even when the regular game-time is paused.
 /// </summary>
 [AddComponentMenu("2D Toolkit/UI/Core/tk2dUISpriteAnimator")]
