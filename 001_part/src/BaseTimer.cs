@@ -129,9 +129,7 @@ public class BaseTimer
         {
             float[] arr = PlayerPrefsX.GetFloatArray("stopwatchList" + timerId);
             stopwatchList.Clear();
-            stopwatchList = null;
             stopwatchList = new List<float>(arr);
-            arr = null;
         }
     }
     //---------------------------------------------------------
@@ -370,7 +368,7 @@ public class BaseTimer
 				float diff;
 
 				if (isCountdown)
-					display = TimeSpan.FromSeconds((double)0.0);
+					display = TimeSpan.FromSeconds(0.0);
 				else
 					display = TimeSpan.FromSeconds((double)targetTime);
 
@@ -395,12 +393,12 @@ public class BaseTimer
                 if (isCountdown)
                     display = TimeSpan.FromSeconds((double)targetTime);
                 else
-                    display = TimeSpan.FromSeconds((double)0.0);
+                    display = TimeSpan.FromSeconds(0.0);
             }
             else
             {
-                display = TimeSpan.FromSeconds((double)0.0);
-                displayPast = TimeSpan.FromSeconds((double)0.0);
+                display = TimeSpan.FromSeconds(0.0);
+                displayPast = TimeSpan.FromSeconds(0.0);
             }
 
         }

@@ -189,8 +189,7 @@ public class ControlScroller : ControlBase, ControlHitBoxFilter {
 		float elapsedTime = 0.0f;
 		while (elapsedTime < 0.2f) {
 			float t = Mathf.Clamp01(elapsedTime / 0.2f);
-			float off = Mathf.Lerp(startOffset, _scrollToOffset, t);
-			_scrollOffset = off;
+			_scrollOffset = Mathf.Lerp(startOffset, _scrollToOffset, t);
 			updateScrollOffset();
 			yield return 0;
 			elapsedTime = Time.realtimeSinceStartup - t0;

@@ -196,7 +196,7 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 		float normalSize = 0.75f;
 		
 		// The centred index is the nearest whole item, e.g. 25 / 16.5 rounds to 2.
-		int cix = (int) Mathf.RoundToInt(y/itemHeight);
+		int cix = Mathf.RoundToInt(y/itemHeight);
 		if(currentIx != cix) {
 		    FX.Sound.Play(SFX.Tick); ///choosing item
 
@@ -261,8 +261,7 @@ public class ControlScrollerRoller : ControlBase, ControlHitBoxFilter {
 		float elapsedTime = 0.0f;
 		while (elapsedTime < 0.2f) {
 			float t = Mathf.Clamp01(elapsedTime / 0.2f);
-			float off = Mathf.Lerp(startOffset, _scrollToOffset, t);
-			_scrollOffset = off;
+			_scrollOffset = Mathf.Lerp(startOffset, _scrollToOffset, t);
 			updateScrollOffset();
 			yield return 0;
 			elapsedTime = Time.realtimeSinceStartup - t0;

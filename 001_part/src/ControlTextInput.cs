@@ -141,7 +141,6 @@ public class ControlTextInput : ControlBase {
 			}
 			yield return null;
 		}
-		yield break;
 	}
 
 	private void FormatTextForDisplay(string modifiedText) {

@@ -32,10 +32,9 @@ public class FPS_2d : MonoBehaviour
             // Averages instantaneous rates, scaled by timeScale, over the frames since the last
             // sample; the very first pass has counted no frames yet and shows 0.
             float fps = this.frames > 0 ? this.accum / this.frames : 0f;
-            this.sFPS = string.Empty;
             // Decimal places are clamped to 0..10; for example nbDecimal 1 formats with "f1",
             // giving text like "59.8".
-            this.sFPS += fps.ToString("f" + Mathf.Clamp(this.nbDecimal, 0, 10));
+            this.sFPS = fps.ToString("f" + Mathf.Clamp(this.nbDecimal, 0, 10));
             this.accum = 0f;
             this.frames = 0;
             yield return new WaitForSeconds(this.frequency);

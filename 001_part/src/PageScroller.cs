@@ -662,10 +662,9 @@ public class PageScroller : ControlBase
 		while(s < 0.2f)
 		{
 			float t = Mathf.Clamp01(s / 0.2f);
-			float off = Mathf.Lerp(startOffsetX, _scrollToOffsetX, t);
 		
 			// Update scroll offset
-			scrollOffset = off;
+			scrollOffset = Mathf.Lerp(startOffsetX, _scrollToOffsetX, t);
 			
 			yield return 0;
 			s = Time.realtimeSinceStartup - t0;

@@ -142,7 +142,7 @@ public class StopwatchController : MonoBehaviour
 			}
 			btnPlayStop.transform.localScale = new Vector3(1, 1, 1);
 			btnComplexPlayStop.transform.localScale = new Vector3(1, 1, 1);
-			tweenFlowStart = (GoTweenFlow) new GoTweenFlow(new GoTweenCollectionConfig())
+			tweenFlowStart = new GoTweenFlow(new GoTweenCollectionConfig())
 				.insert(0f, new GoTween(btnPlayStop.transform, 0.1f,
 				new GoTweenConfig().scale(new Vector3(0.9f, 0.9f, 0.9f))) )
 				.insert(0.15f, new GoTween(btnPlayStop.transform, 0.3f, 
@@ -247,7 +247,7 @@ public class StopwatchController : MonoBehaviour
 					tweenFlowStart = null;
 				}
 				btnComplexPlayStop.transform.localScale = new Vector3(1, 1, 1);
-				tweenFlowStart = (GoTweenFlow) new GoTweenFlow(new GoTweenCollectionConfig())
+				tweenFlowStart = new GoTweenFlow(new GoTweenCollectionConfig())
 				.insert(0f, new GoTween(btnComplexPlayStop.transform, 0.1f,
 				new GoTweenConfig().scale(new Vector3(0.9f, 0.9f, 0.9f))) )
 				.insert(0.15f, new GoTween(btnComplexPlayStop.transform, 0.3f,
@@ -277,7 +277,7 @@ public class StopwatchController : MonoBehaviour
 				for (int i = 0; i < timer.stopwatchList.Count; i++)
 				{
 					clipboardText += (i+1).ToString("D3")+">  ";
-					TimeSpan t; t = TimeSpan.FromSeconds(timer.StopwatchLapTime(i));	
+					TimeSpan t = TimeSpan.FromSeconds(timer.StopwatchLapTime(i));	
 					clipboardText += ((int)t.TotalHours).ToString("D2") +":"+ t.Minutes.ToString("D2") +":" 
 					+ t.Seconds.ToString("D2")+"."+t.Milliseconds.ToString("D3")+"\n";
 				}
@@ -372,7 +372,7 @@ public class StopwatchController : MonoBehaviour
 		Color trs = new Color(1,1,1,0f);
 		txtMessage.color = trs;
 		txtMessage.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-		tweenFlowComplex = (GoTweenFlow) new GoTweenFlow(new GoTweenCollectionConfig())
+		tweenFlowComplex = new GoTweenFlow(new GoTweenCollectionConfig())
 			.insert(0f, new GoTween(txtMessage.transform, 0.4f,
 			new GoTweenConfig().scale(new Vector3(1.1f, 1.1f, 1.1f), false)) )
 			.insert(0.1f, new GoTween(txtMessage, 0.5f,

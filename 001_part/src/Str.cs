@@ -60,8 +60,6 @@ public class Str
 				instance.dictionary[ key ] = val;
 			}
 		}
-		
-		return;
 	}
 
 	public static bool ParseLangStr( string txt, out string key, out string val, bool replaceControlSymb = true )

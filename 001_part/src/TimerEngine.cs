@@ -336,8 +336,7 @@ public class TimerEngine : MonoBehaviour
 				{
 						// Timers in the Done state are the ones that still need the user's
 						// attention.
-						bool bActive = (timers[i].state == TimerState.Done);
-						if(bActive == true) return true;
+						if(timers[i].state == TimerState.Done) return true;
 				}
 				
 				return false;
@@ -347,9 +346,7 @@ public class TimerEngine : MonoBehaviour
 		{
 				for(int i=0;i<kTimersCount;i++)
 				{
-						bool bActive = (timers[i].state == TimerState.Done);
-						
-						if(bActive == true)
+						if(timers[i].state == TimerState.Done)
 						{
 								if(dlgNotifications == null)
 								{

@@ -101,7 +101,7 @@ public class UIManager
     {
         if (layers.Count > 0)
         {
-            return (Transform)layers[layers.Count - 1];
+            return layers[layers.Count - 1];
         }
         return null;
     }

@@ -295,10 +295,9 @@ public class UISlicedSprite : tk2dBaseSprite {
 			col.g *= col.a;
 			col.b *= col.a;
 		}
-        Color col2 = col;
         for ( int i = 0; i < dest.Length; ++i )
         {
-            dest[i] = col2;
+            dest[i] = col;
         }
     }
 
@@ -319,10 +318,10 @@ public class UISlicedSprite : tk2dBaseSprite {
 			var spriteHeight = spritePos[ 2 ].y - spritePos[ 0 ].y;
 			
             // Border in world units
-			var borderTop = (float)this.borderTop * spriteHeight; 
-			var borderBottom = (float)this.borderBottom * spriteHeight; 
-			var borderRight = (float)this.borderRight * spriteWidth; 
-			var borderLeft = (float)this.borderLeft * spriteWidth; 
+			var borderTop = this.borderTop * spriteHeight; 
+			var borderBottom = this.borderBottom * spriteHeight; 
+			var borderRight = this.borderRight * spriteWidth; 
+			var borderLeft = this.borderLeft * spriteWidth; 
 		
 			// Size in world units
 			float width = dimensions.x * uvTexel.x;
