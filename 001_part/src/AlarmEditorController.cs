@@ -323,8 +323,8 @@ public class AlarmEditorController : MonoBehaviour
 		
 		if ( id < 4 ) { // first page
 			scrollOffset = 0;
-		} else if ( id > SFXData.KAlarmsCount - 5 ) {
-			scrollOffset = (SFXData.KAlarmsCount - 5) * KItemHeight;
+		} else if ( id > SFXData.KAlarmsCount - KItemsPerPage ) {
+			scrollOffset = (SFXData.KAlarmsCount - KItemsPerPage) * KItemHeight;
 		} else {
 			scrollOffset = (id - 1) * KItemHeight;
 		}
@@ -337,8 +337,8 @@ public class AlarmEditorController : MonoBehaviour
 		
 		if ( id < 4 ) { // first page
 			scrollOffset = 0;
-		} else if ( id > SFXData.KNSoundsCount - 5 ) {
-			scrollOffset = (SFXData.KNSoundsCount - 5) * KItemHeight;
+		} else if ( id > SFXData.KNSoundsCount - KItemsPerPage2 ) {
+			scrollOffset = (SFXData.KNSoundsCount - KItemsPerPage2) * KItemHeight;
 		} else {
 			scrollOffset = (id - 1) * KItemHeight;
 		}

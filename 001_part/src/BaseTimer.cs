@@ -109,7 +109,7 @@ public class BaseTimer
         timerName = PlayerPrefs.GetString("timerName" + timerId, string.Empty);
         timerType = (TimerType)PlayerPrefs.GetInt("timerType" + timerId, (int)TimerType.None);
         timerSubType = (TimerSubType)PlayerPrefs.GetInt("timerSubType" + timerId, (int)TimerSubType.Default);
-        state = (TimerState)PlayerPrefs.GetInt("timerState" + timerId, 0);
+        state = (TimerState)PlayerPrefs.GetInt("timerState" + timerId, (int)TimerState.Reseted);
         startTime = GetDouble("timerStartTime" + timerId, 0.0);
         if (timerType == TimerType.Stopwatch)
         {

@@ -182,7 +182,7 @@ public class CountdownController : MonoBehaviour
 		btnClose.ButtonPressedEvent += (ControlButton a) => {
 			// Indices below 10 return to the start view; higher ones belong to the multi-timer
 			// pages.
-			if (TimerEngine.Instance.currentTimerIndex < 10) 
+			if (TimerEngine.Instance.currentTimerIndex < TimerEngine.kBaseTimersCount) 
 			{
 				TimerEngine.Instance.ActivateView (TimerView.StartView);
 			}
@@ -528,7 +528,7 @@ public class CountdownController : MonoBehaviour
 				// Blinking covers the first 10 s after finishing; at 10 s the view turns red and
 				// blinking stops.
 				var currentSecond = (int)timer.displayPast.TotalSeconds;
-				if (currentSecond >= 10) 
+				if (currentSecond >= TimerEngine.kTimerBlinkTime) 
 				{
 					blinkingDone = true;
 					toRed (false);

@@ -34,11 +34,11 @@ public class DialogCluster : DialogBase
 	/// </summary>
 	private void PageAction(int action)
 	{
-		for (int id = 0; id < 15; id++) 
+		for (int id = 0; id < TimerEngine.kMultiTimersCount; id++) 
 		{
 			// Paged timers sit at indices 10 to 24 of TimerEngine.timers, five per page. For
 			// example page 1 covers ids 5 to 9, that is timers 15 to 19.
-			int finalId = id + 10;
+			int finalId = id + TimerEngine.kBaseTimersCount;
 			var tmr = TimerEngine.Instance.timers [finalId];
 
 			bool validOnPage = false;
@@ -78,9 +78,9 @@ public class DialogCluster : DialogBase
 
 	private void AllAction(int action)
 	{
-		for (int id = 0; id < 15; id++) 
+		for (int id = 0; id < TimerEngine.kMultiTimersCount; id++) 
 		{
-			int finalId = id + 10;
+			int finalId = id + TimerEngine.kBaseTimersCount;
 			var tmr = TimerEngine.Instance.timers [finalId];
 
 			if (action == 0) 

@@ -118,7 +118,7 @@ public class DialogNotifications : DialogBase {
 			FX.Music.Unload();
 			// Dismiss resets every Done timer in the first 25 slots except the current one, so the
 			// timer on screen keeps its Done state.
-			for(int i = 0; i < 25; i++)
+			for(int i = 0; i < TimerEngine.kTimersCount; i++)
 				if(i != TimerEngine.Instance.currentTimerIndex && TimerEngine.Instance.timers[i].state == TimerState.Done) {
 					TimerEngine.Instance.timers[i].Reset();
 				}

@@ -122,7 +122,7 @@ public class KitchenController : MonoBehaviour
 	void Start () {
 		btnClose.ButtonPressedEvent += delegate(ControlButton btn) {
 			// Indices below 10 come back to StartView and the rest go to MultiTimer.
-			if (TimerEngine.Instance.currentTimerIndex < 10) TimerEngine.Instance.ActivateView(TimerView.StartView);
+			if (TimerEngine.Instance.currentTimerIndex < TimerEngine.kBaseTimersCount) TimerEngine.Instance.ActivateView(TimerView.StartView);
 			else TimerEngine.Instance.ActivateView(TimerView.MultiTimer);
 		};
 		btnPlayStop.ButtonPressedEvent += delegate(ControlButton btn) {
@@ -524,7 +524,7 @@ public class KitchenController : MonoBehaviour
 				int pastInSec = (int)timer.displayPast.TotalSeconds;
 				// The first 10 seconds after finishing blink; after that the display goes red and
 				// stays so.
-				if (pastInSec >= 10) {
+				if (pastInSec >= TimerEngine.kTimerBlinkTime) {
 					blinkingDone = true;
 					toRed(false);
 				} else {

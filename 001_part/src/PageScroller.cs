@@ -16,7 +16,7 @@ public class PageScroller : ControlBase
 	const float kTouchSlopSquare = 25f;
 
 	// References
-	public MCell[] cells = new MCell[15];
+	public MCell[] cells = new MCell[TimerEngine.kMultiTimersCount];
 	public Transform title;
 	public ControlButton btnClose;
 	public ControlButton btnTitle;
@@ -152,9 +152,9 @@ public class PageScroller : ControlBase
 		btnTitle.gameObject.SetActive(!mode);
 		btnClose.gameObject.SetActive(!mode);
 
-		for (int i=0; i<15; i++)
+		for (int i=0; i<TimerEngine.kMultiTimersCount; i++)
 		{
-			int index = i + 10;
+			int index = i + TimerEngine.kBaseTimersCount;
 
 			// Only occupied slots get the delete overlay; empty cells are handled in Activate.
 			if (engine.timers[index].timerType != TimerType.None)
@@ -276,9 +276,9 @@ public class PageScroller : ControlBase
 
 		// Runs first so cell delete flags are set before the per-cell icons below are configured.
 		ActivateDeleteMode(stayInDeleteMode);
-		for (int i=0; i<15; i++) 
+		for (int i=0; i<TimerEngine.kMultiTimersCount; i++) 
 		{
-			int index = i + 10;
+			int index = i + TimerEngine.kBaseTimersCount;
 
 			if (engine.timers[index].timerType != TimerType.None) 
 			{
@@ -400,9 +400,9 @@ public class PageScroller : ControlBase
 
 		TimerEngine engine = TimerEngine.Instance;
 
-		for (int i=0; i<15; i++)
+		for (int i=0; i<TimerEngine.kMultiTimersCount; i++)
 		{
-			int index = i + 10;
+			int index = i + TimerEngine.kBaseTimersCount;
 
 			MCell cell = cells[i];
 			BaseTimer timer = engine.timers[index];
@@ -780,9 +780,9 @@ public class PageScroller : ControlBase
 	{
 		TimerEngine engine = TimerEngine.Instance;
 
-		for (int i=0; i<15; i++)
+		for (int i=0; i<TimerEngine.kMultiTimersCount; i++)
 		{
-			int index = i + 10;
+			int index = i + TimerEngine.kBaseTimersCount;
 
 			MCell cell = cells[i];
 

@@ -187,7 +187,7 @@ public class SandTimerController : MonoBehaviour
         {
             // Indices below 10 go back to the start view; the others belong to the multi-timer
             // view.
-            if (TimerEngine.Instance.currentTimerIndex < 10)
+            if (TimerEngine.Instance.currentTimerIndex < TimerEngine.kBaseTimersCount)
             {
                 TimerEngine.Instance.ActivateView(TimerView.StartView);
             }
@@ -881,7 +881,7 @@ public class SandTimerController : MonoBehaviour
                 // early return skips this frame's blink check.
                 int secPast = (int)timer.displayPast.TotalSeconds;
 
-                if(secPast >= 10){
+                if(secPast >= TimerEngine.kTimerBlinkTime){
                     blinkingDone = true;
                     toRed(false);
                     return;

@@ -173,7 +173,7 @@ public class StopwatchController : MonoBehaviour
 			
 			// Timer indices below 10 return to the start view; other indices return to the
 			// multi-timer view.
-			if (TimerEngine.Instance.currentTimerIndex < 10)
+			if (TimerEngine.Instance.currentTimerIndex < TimerEngine.kBaseTimersCount)
 			{
 				TimerEngine.Instance.ActivateView(TimerView.StartView);
 			}	

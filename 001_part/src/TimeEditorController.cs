@@ -262,15 +262,15 @@ public class TimeEditorController : MonoBehaviour
     /// </summary>
     public void RollerSelect(int mode, int value)
     {
-        if (mode == 0)
+        if (mode == ScrollerTimerMode.Hour)
         {
             rH = value;
         }
-        else if (mode == 1)
+        else if (mode == ScrollerTimerMode.Minute)
         {
             rM = value;
         }
-        else if (mode == 2)
+        else if (mode == ScrollerTimerMode.Second)
         {
             rS = value;
         }

@@ -325,7 +325,7 @@ public class TimerDisplay : MonoBehaviour
 		// Once the timer is Done, it shows the time run past zero with a minus sign, but only
 		// after 10 s past or when blinking is cancelled. Before that, the normal display value is
 		// shown.
-		if ((timer.state==TimerState.Done) && ((timer.displayPast.TotalSeconds>=10) || cancelBlinking))
+		if ((timer.state==TimerState.Done) && ((timer.displayPast.TotalSeconds>=TimerEngine.kTimerBlinkTime) || cancelBlinking))
 		{
 			SetDisplay(true,0,(int)timer.displayPast.TotalHours,timer.displayPast.Minutes,timer.displayPast.Seconds,timer.displayPast.Milliseconds);
 		}

@@ -22,7 +22,7 @@ public class TimerEngine : MonoBehaviour
 		
 		private int screenshotN = 0;
 		
-		public int timeEditMode = 0;
+		public int timeEditMode = TimeEditMode.Keypad;
 		
 		[HideInInspector] public TimerView currentView = TimerView.NotDefined;
 		[HideInInspector] public int currentTimerIndex = -1;
@@ -278,7 +278,7 @@ public class TimerEngine : MonoBehaviour
 						{
 								// Base timers (slots below 10) are top-level screens, so Back
 								// offers to exit. Multi-timer slots return to the list.
-								if(currentTimerIndex < 10)
+								if(currentTimerIndex < kBaseTimersCount)
 								{
 										Instance.ExitActionInvoke();
 								}
@@ -450,7 +450,7 @@ public class TimerEngine : MonoBehaviour
 		
 		public void LoadData()
 		{
-				timeEditMode = PlayerPrefs.GetInt("timeEditMode", 0);
+				timeEditMode = PlayerPrefs.GetInt("timeEditMode", TimeEditMode.Keypad);
 				
 				for(int i=0;i<kTimersCount;i++)
 				{
