@@ -17,9 +17,10 @@ public class ControlList : MonoBehaviour
 								float y = scroller.contentOrigin - pos.y;
 								float y2 = y + item.ItemHeight();
 								// The product is <= 0 when the item's span [y, y2] overlaps the
-								// visible span [offset, visibleAreaMax]. With offset 100 and visible length
-								// 200, visibleAreaMax = 300: an item at 250-350 gives -250 * 50 < 0 and is
-								// shown; an item at 400-500 gives -400 * -100 > 0 and is hidden.
+								// visible span [offset, visibleAreaMax]. With offset 100 and
+								// visible length 200, visibleAreaMax = 300: an item at 250-350
+								// gives -250 * 50 < 0 and is shown; an item at 400-500 gives
+								// -400 * -100 > 0 and is hidden.
 								// Touching edges count as visible.
 								float visibility = (offset - y2) * (visibleAreaMax - y);
 								item.gameObject.SetActive(visibility <= 0);
